@@ -1,0 +1,103 @@
+using System;
+using System.IO;
+using System.Linq;
+using valvivex.it.AIS.Connector.Common;
+using valvivex.it.AIS.Connector.Model;
+
+namespace valvivex.it.AIS.Connector.IPC.FileSystem
+{
+    public class FileSystemProcessComunication : ProcessComunicationBase
+    {
+        internal static string folder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\VALVIVEX\Connector\Messages\";
+
+        public override void Connect(AISRequestQueue store)
+        {
+            this.DelTree();
+        }
+
+        public override bool Send(string message)
+        {
+            WriteMessage("Message", message);
+            return true;
+        }
+
+        public override bool Send(string message, string sessionId)
+        {
+            return this.Send(message);
+        }
+
+        #region ServerSide
+
+        private void DelTree()
+        {
+            try
+            {
+                if (Directory.Exists(folder))
+                {
+                    Directory.Delete(folder, true);
+                }
+            }
+            catch (Exception ex)
+            {
+                Log.Error(ex, "DelTree");
+            }
+        }
+
+        public static string GetMessage()
+        {
+            string message = "";
+            try
+            {
+                if (Directory.Exists(folder))
+                {
+                    string[] files = System.IO.Directory.GetFiles(folder);
+
+                    if (files.Count() > 0)
+                    {
+                        System.IO.StreamReader streamreader = new System.IO.StreamReader(files[0]);
+                        message = streamreader.ReadToEnd();
+                        streamreader.Close();
+                        System.IO.File.Delete(files[0]);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Log.Error(ex, "GetMessage");
+            }
+            return message;
+        }
+
+        #endregion
+
+        #region ClientSide
+
+        internal static void WriteMessage(string Title, string message)
+        {
+            try
+            {
+                StreamWriter sw = null;
+
+                if (!Directory.Exists(folder))
+                {
+                    Directory.CreateDirectory(folder);
+                }
+                sw = new StreamWriter(Path.Combine(folder, string.Format("{0}_{1}.msg", DateTime.Now.ToString("yyyy_MM_ddTHH_mm_ss_fffZ", System.Globalization.CultureInfo.InvariantCulture), Title)), true);
+                sw.WriteLine(message);
+                sw.Flush();
+                if (sw != null)
+                {
+                    sw.Dispose();
+                    sw.Close();
+                }
+            }
+            catch (Exception ex)
+            {
+                Log.Error(ex, "WriteMessage");
+            }
+        }
+        #endregion
+           
+
+    }
+}

@@ -1,0 +1,10 @@
+namespace valvivex.it.AIS.Services.Clients
+{
+    internal enum HttpVerb
+    {
+        GET,
+        POST,
+        PUT,
+        DELETE
+    }
+}

@@ -1,0 +1,13 @@
+namespace valvivex.Integra.Model.AttiClinici.CertificatiINPS
+{
+	/// <summary>
+	/// Zero is INIZIO, so an unassigned value reads as a first certificate rather than an
+	/// unspecified one.
+	/// </summary>
+	public enum TipoCertificatoINPS
+	{
+		INIZIO = 0,
+		CONTINUATIVA = 1,
+		RICADUTA = 2
+	}
+}

@@ -1,0 +1,15 @@
+using valvivex.Integra.Model.AttiClinici.Referti;
+using valvivex.Integra.Model.Entita;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+
+namespace valvivex.Integra.Model.Liste
+{
+	/// <summary>
+	/// Lista di griglie di esito.
+	/// </summary>
+	[DataContract (Namespace = "http://schemas.datacontract.org/2004/07/DrareFen.Integra.Model")]
+	public class EsitiCollection : List<Esito>
+	{
+	}
+}
