@@ -1,21 +1,12 @@
 using System.Xml.Serialization;
-using valvivex.Integra.Base;
 using valvivex.Integra.Model.Entita;
 using valvivex.Integra.Model.AttiClinici.Partecipanti;
 using valvivex.Integra.Model.AttiClinici.CertificatiINAIL;
 using valvivex.Integra.Model.AttiClinici.CertificatiINPS;
 using valvivex.Integra.Model.AttiClinici.BilanciDiSalute;
-using valvivex.Integra.Model.Assistiti;
-using valvivex.Integra.Model.Blocks;
-using valvivex.Integra.Model.CodificheAccess;
-using valvivex.Integra.Model.Org;
-using valvivex.Integra.Model.SDO;
-using valvivex.Integra.Model.AttiClinici.Prescrizioni;
 using valvivex.Integra.Model.AttiClinici.Referti;
 using valvivex.Integra.Model.AttiClinici.PrestazioniAggiuntive;
 using valvivex.Integra.Model.AttiClinici.Vaccinazioni;
-using valvivex.Integra.Model.AttiClinici.Accettazioni;
-using valvivex.Integra.Model.AttiClinici.Prenotazioni;
 using valvivex.Integra.Model.CustomTypes;
 
 

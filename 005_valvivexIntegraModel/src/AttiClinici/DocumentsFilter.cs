@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using valvivex.Integra.Model.Liste;
-using valvivex.Integra.Model.AttiClinici.DocumentRegistry;
 
 namespace valvivex.Integra.Model.AttiClinici
 {

@@ -1,5 +1,4 @@
 using System;
-using valvivex.Integra.Model.Regole.Base;
 using System.IO;
 
 namespace valvivex.Integra.Model.Entita

@@ -1,10 +1,12 @@
 using valvivex.Integra.Model.AttiClinici.Referti;
+using System.Runtime.Serialization;
 
 namespace valvivex.Integra.Model.Liste
 {
     /// <summary>
     /// A typed list of outcomes that gets its own XML contract name.
     /// </summary>
+    [CollectionDataContract(Namespace = "http://schemas.datacontract.org/2004/07/DrareFen.Integra.Model")]
     public class EsitiCollection : IntegraList<Esito>
     {
     }
