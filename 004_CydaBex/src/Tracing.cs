@@ -1,4 +1,4 @@
-using valvivex.Core;
+using valvivex.it.LiveUpdates.Helpers;
 using valvivex.Logging;
 using CydaBex.Model;
 using CydaBex.Properties;
@@ -10,6 +10,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Security.Cryptography;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Runtime.InteropServices;
 
@@ -21,7 +22,7 @@ namespace CydaBex
     {
         #region Private Members
 
-        static readonly string ClientId = Management.Hardware.Guid(Management.Hardware.Hash()).ToString();
+        static readonly string ClientId = Hardware.Identifier();
         /// <summary>
         /// The queue file sits under the same expanded folder as the quality.on flag checked when
         /// the client is built.
@@ -51,6 +52,12 @@ namespace CydaBex
         { 
             return ReadTraceQueue(TraceQueueFullPath); 
         });
+
+        /// <summary>
+        /// One send at a time: the oldest events are read, posted and removed as one step, so
+        /// each event is posted once.
+        /// </summary>
+        static readonly SemaphoreSlim sendLock = new SemaphoreSlim(1, 1);
 
         static HttpClient Client => lazyHttpClient.Value;
         static List<EventData> TraceQueue => lazyTraceQueue.Value;
@@ -217,12 +224,21 @@ namespace CydaBex
         /// </summary>
         private async void SendTrace()
         {
+            await sendLock.WaitAsync();
             try
             {
                 Log.Current.Debug("Invio evento");
 
-                // Sends the oldest events first; the queue is read here without the lock.
-                var x = JsonConvert.SerializeObject(TraceQueue.GetRange(0, TraceMessageMaxSize), Formatting.Indented);
+                // Sends the oldest events first; a send that finds them already sent has nothing
+                // to do.
+                List<EventData> events;
+                lock (TraceQueue)
+                {
+                    if (TraceQueue.Count() < TraceMessageMaxSize)
+                        return;
+                    events = TraceQueue.GetRange(0, TraceMessageMaxSize);
+                }
+                var x = JsonConvert.SerializeObject(events, Formatting.Indented);
 
                 var data = new StringContent(x, Encoding.UTF8, "application/json");
 
@@ -248,6 +264,10 @@ namespace CydaBex
             catch (Exception ex)
             {
                 Log.Current.Error(ex, "Errore in fase di invio Trace", new string[] { "CydaBex" });
+            }
+            finally
+            {
+                sendLock.Release();
             }
         }
 

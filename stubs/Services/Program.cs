@@ -36,6 +36,7 @@ namespace Services
             if (args.Length > 2) ApiKey = args[2];
 
             var listener = new HttpListener();
+            Routes.Add("/tracking/", Tracking);
             listener.Prefixes.Add("http://127.0.0.1:" + int.Parse(args[0]) + "/");
             listener.Start();
             Console.WriteLine("listening on http://127.0.0.1:" + args[0] + "/");
