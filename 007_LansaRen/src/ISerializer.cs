@@ -1,8 +1,3 @@
-using IntegraModel;
-using IntegraModel.Agenda;
-using IntegraModel.Patient;
-using IntegraModel.Prescription;
-
 namespace LansaRen
 {
     /// <summary>

@@ -11,11 +11,8 @@ using valvivex.Integra.Model;
 using valvivex.Integra.Model.AttiClinici;
 using valvivex.Integra.Model.AttiClinici.Partecipanti;
 using valvivex.Integra.Model.AttiClinici.Prescrizione;
-using valvivex.Integra.Model.AttiClinici.Prescrizione.Certificati;
-using valvivex.Integra.Model.AttiClinici.Prescrizione.Ricette;
 using valvivex.Integra.Model.Entita;
 using valvivex.Integra.Model.Soggetti;
-using valvivex.Integra.Model.SSN;
 
 using LansaRen.DALVenere;
 using LansaRen.Helpers;
@@ -500,7 +497,7 @@ namespace LansaRen
         public string GetPatientSummary(int OwnerId, int UserId, int PatientId)
         {
             CartellaClinicaPaziente cc = new CartellaClinicaPaziente();
-            cc.Tipo = TipoDocumento.CartellaClinica;
+            cc.Tipo = TipoDocumento.CARTELLACLINICA;
             cc.DataCreazione = DateTime.Now;
 
             // Looked up once and used only for the extra services section below.
@@ -510,7 +507,7 @@ namespace LansaRen
             Paziente paziente = DAL.GetPaziente(PatientId);
 
             // Aggiungo il paziente ai parteciapnti
-            Partecipante partecipanteAssistito = new Partecipante(RuoloPartecipazione.Assistito, paziente);
+            Partecipante partecipanteAssistito = new Partecipante(RuoloPartecipazione.SOGGETTO, paziente);
             cc.Partecipanti.Add(partecipanteAssistito);
 
             // Diario Clinico - Riepilogo Clinico

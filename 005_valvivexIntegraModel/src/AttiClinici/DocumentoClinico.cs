@@ -50,7 +50,8 @@ namespace valvivex.Integra.Model.AttiClinici
         /// PRESCRIZIONEFARMACEUTICA, not unspecified.
         /// </summary>
         NONSPECIFICATO,
-        SCHEDADIABETE
+        SCHEDADIABETE,
+        CARTELLACLINICA
     }
 
     public enum StatoDocumento

@@ -7,6 +7,8 @@ namespace valvivex.Integra.Model.CustomTypes
 	{
 		Sconosciuta,
 		Asl,
-		Medico
+		Medico,
+		Regionale,
+		Nazionale
 	}
 }

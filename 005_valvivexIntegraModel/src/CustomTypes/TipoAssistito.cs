@@ -14,6 +14,14 @@ namespace valvivex.Integra.Model.CustomTypes
 		UE_ASSICURATODAISTITUZIONIEUROPEE = 4,
 		EE_ASSICURATODAISTITUZIONIEXTRAEUROPEE = 5,
 		STP_STRANIEROTEMPORANEAMENTEPRESENTE = 6,
-		S1_EUROPEONONISCRITTO = 7
+		S1_EUROPEONONISCRITTO = 7,
+		Aid = 8,
+		Detenuto = 9,
+		EXLSU = 10,
+		EXLSULibero_professionista = 11,
+		Figli_di_madri_con_tbc = 12,
+		Figlio_stessa_azienda = 13,
+		Privo_di_medico = 14,
+		Profugo = 15
 	}
 }

@@ -9,6 +9,7 @@ namespace valvivex.Integra.Model.CustomTypes
 		P,
 		I,
 		O,
-		B
+		B,
+		Contributo
 	}
 }

@@ -11,6 +11,11 @@ namespace valvivex.Integra.Model.Entita
     {
         public ID() { }
 
+        public ID(string code, string codeSystemName)
+            : this(code, codeSystemName, null)
+        {
+        }
+
         public ID(string code, string codeSystemName, string displayName)
         {
             _code = code;

@@ -88,24 +88,30 @@ namespace valvivex.Integra.Model.Entita
             return XmlReader.Create(ms);
         }
 
-        /// <summary>
-        /// Uses the runtime type, so a subclass writes with its own contract and known types.
-        /// </summary>
-        public string ToXmlString()
-        {
-            ms = new MemoryStream();
-            DataContractSerializer ser = new DataContractSerializer(this.GetType());
-            ser.WriteObject(ms, this);
-            ms.Position = 0;
-            return Encoding.UTF8.GetString(ms.ToArray());
-        }
-
         private IDCollection ids;
         [DataMember]
         public IDCollection IDs
         {
             get { return ids; }
             set { ids = value; }
+        }
+    }
+
+    /// <summary>
+    /// An extension, so that a missing record (null) gives null rather than an exception.
+    /// </summary>
+    public static class IdentifiableExtensions
+    {
+        /// <summary>
+        /// Uses the runtime type, so a subclass writes with its own contract and known types.
+        /// </summary>
+        public static string ToXmlString(this Identifiable identifiable)
+        {
+            if (identifiable == null) return null;
+            MemoryStream ms = new MemoryStream();
+            DataContractSerializer ser = new DataContractSerializer(identifiable.GetType());
+            ser.WriteObject(ms, identifiable);
+            return Encoding.UTF8.GetString(ms.ToArray());
         }
     }
 }

@@ -792,7 +792,7 @@ namespace LansaRen.DALVenere
 
                 sql = string.Format("SELECT * FROM {0} WHERE {1} = [valoreChiave]", nomeTabella, campoChiave);
 
-                objConn = (OleDbConnection)Utils.OpenConnection(Utils.GetConnectionString(tipoDbVen));
+                objConn = (OleDbConnection)Utils.OpenConnection(tipoDbVen);
 
                 DataTable dt = new DataTable();
                 OleDbDataAdapter da = new OleDbDataAdapter(sql, objConn);

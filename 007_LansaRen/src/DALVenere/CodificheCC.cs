@@ -5,11 +5,8 @@ using System.Data;
 using System.Data.OleDb;
 using valvivex.Integra.Model.Entita;
 using valvivex.Integra.Model.CustomTypes;
-using valvivex.Integra.Model.AttiClinici.RilevazioneParametri;
 using valvivex.Integra.Model.AttiClinici.CertificatiINAIL;
 using valvivex.Integra.Model.AttiClinici.CertificatiINPS;
-using valvivex.Integra.Model.AttiClinici.Prescrizioni;
-using valvivex.Integra.Model.Eventi;
 
 namespace LansaRen.DALVenere
 {
@@ -258,7 +255,7 @@ namespace LansaRen.DALVenere
         }
 
         /// <summary>
-        /// Maps the patient category to its stored numeric code. Vuoto and unlisted values give
+        /// Maps the patient category to its stored numeric code. NONDEFINITO and unlisted values give
         /// null, meaning no category. Profugo is 97 and Privo_di_medico 98, not in declaration
         /// order.
         /// </summary>
@@ -268,7 +265,7 @@ namespace LansaRen.DALVenere
             {
                 default:
                     return null;
-                case TipoAssistito.Vuoto:
+                case TipoAssistito.NONDEFINITO:
                     return null;
                 case TipoAssistito.Aid:
                     return 87;
@@ -832,7 +829,7 @@ namespace LansaRen.DALVenere
 
         /// <summary>
         /// "UP" and "BP" are treated as their base classes U and B. Unknown or null codes map to
-        /// Nessuna.
+        /// NONSPECIFICATA.
         /// </summary>
         internal static Differibilita DecodificaDifferibilita(string type)
         {
@@ -840,16 +837,16 @@ namespace LansaRen.DALVenere
             {
                 case "U":
                 case "UP":
-                    return Differibilita.Urgente;
+                    return Differibilita.URGENTE;
                 case "D":
-                    return Differibilita.Differibile;
+                    return Differibilita.DIFFERITA;
                 case "B":
                 case "BP":
-                    return Differibilita.Breve;
+                    return Differibilita.BREVE;
                 case "P":
-                    return Differibilita.Programmabile;
+                    return Differibilita.PROGRAMMATA;
                 default:
-                    return Differibilita.Nessuna;
+                    return Differibilita.NONSPECIFICATA;
             }
         }
 
@@ -903,7 +900,7 @@ namespace LansaRen.DALVenere
                 case 0:
                     return TipoNaturaCertificatoINAIL.SOSPENSIONE;
                 case 1:
-                    return TipoNaturaCertificatoINAIL.PROSECUZIONE;
+                    return TipoNaturaCertificatoINAIL.CONTINUATIVO;
                 case 2:
                     return TipoNaturaCertificatoINAIL.MODIFICA;
                 case 3:
@@ -927,7 +924,7 @@ namespace LansaRen.DALVenere
         }
 
         /// <summary>
-        /// Matching ignores case. Empty, "SCONOSCIUTA" and any unknown value all give sconosciuta.
+        /// Matching ignores case. Empty, "SCONOSCIUTA" and any unknown value all give Sconosciuta.
         /// A null argument throws.
         /// </summary>
         internal static ProvenienzaEsenzione CodificaProvenienzaEsenzione(string provenienza)
@@ -939,15 +936,15 @@ namespace LansaRen.DALVenere
             switch (_provenienza)
             {
                 case "ASL":
-                    return ProvenienzaEsenzione.ASL;
+                    return ProvenienzaEsenzione.Asl;
                 case "MEDICO":
                     return ProvenienzaEsenzione.Medico;
                 case "":
                 case "SCONOSCIUTA":
-                    return ProvenienzaEsenzione.sconosciuta;
+                    return ProvenienzaEsenzione.Sconosciuta;
             }
 
-            return ProvenienzaEsenzione.sconosciuta;
+            return ProvenienzaEsenzione.Sconosciuta;
         }
 
         /// <summary>

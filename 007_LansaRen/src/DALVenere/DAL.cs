@@ -1439,10 +1439,10 @@ namespace LansaRen.DALVenere
 
                 // All three clinical roles are built from the requesting user. The owner is read
                 // only for its ASL code.
-                Partecipante medicoPart = new Partecipante(RuoloPartecipazione.Correlata, requesterInfo);
-                Partecipante richiedentePart = new Partecipante(RuoloPartecipazione.Autore, requesterInfo);
-                Partecipante collaboratorePart = new Partecipante(RuoloPartecipazione.Certificatore, requesterInfo);
-                Partecipante patientPart = new Partecipante(RuoloPartecipazione.Soggetto, patientInfo);
+                Partecipante medicoPart = new Partecipante(RuoloPartecipazione.CUSTODE, requesterInfo);
+                Partecipante richiedentePart = new Partecipante(RuoloPartecipazione.AUTORE, requesterInfo);
+                Partecipante collaboratorePart = new Partecipante(RuoloPartecipazione.FIRMATARIO, requesterInfo);
+                Partecipante patientPart = new Partecipante(RuoloPartecipazione.SOGGETTO, patientInfo);
 
                 // A collaborator appears only as the certifier. A doctor appears as related party,
                 // author and certifier.
@@ -1518,8 +1518,8 @@ namespace LansaRen.DALVenere
                     prescrizione.Slots.Add(new Slot("IUD", (string.IsNullOrEmpty(IUP)) ? string.Empty : IUP));
                     prescrizione.Suggerita = CodificheCC.DecodificaRicettaSuggerita(Utils.GetValueOrDefault<byte>(drReadError, "Id_FlagTipoPrescrizione"));
                     prescrizione.DataCreazione = Utils.GetValueOrDefault<DateTime>(drReadError, "Data");
-                    prescrizione.LivelloRiservatezza = LivelloRiservatezzaDocumento.Normale;
-                    prescrizione.Stato = StatoDocumento.Confermato;
+                    prescrizione.LivelloRiservatezza = LivelloRiservatezzaDocumento.NORMALE;
+                    prescrizione.Stato = StatoDocumento.COMPLETATO;
                     prescrizione.CampoRegionale = Utils.GetValueOrDefault<string>(drReadError, "CODICE_REGIONALE");
                     string Annotazioni = String.IsNullOrEmpty(Utils.GetValueOrDefault<string>(drReadError, "NoteRicetta"))
                                         ? "" : Utils.GetValueOrDefault<string>(drReadError, "NoteRicetta");
@@ -1630,7 +1630,7 @@ namespace LansaRen.DALVenere
                             while (drRead.Read())
                             {
                                 ItemPrescrizioneSpecialistica item = new ItemPrescrizioneSpecialistica();
-                                prescrizione.Tipo = TipoDocumento.PrescrizioneSpecialistica;
+                                prescrizione.Tipo = TipoDocumento.PRESCRIZIONESPECIALISTICA;
                                 item.Prestazione.AddID(Utils.GetValueOrDefault<int>(drRead, "ID_TblPrestazione").ToString(), CodeSystemName.CODICEINTERNOAPPLICATIVOCC,
                                                                                     Utils.GetValueOrDefault<string>(drRead, "Descrizione"));
 
@@ -1690,7 +1690,7 @@ namespace LansaRen.DALVenere
                                 prescrizione.Esenzione = GetEsenzione(Utils.GetValueOrDefault<int>(drReadError, "Id_Esenzione"), CodificheCC.TipoPrescrizioneEnum.Sconosciuta, CodEseStampa);
                                 if (biffaN != null) prescrizione.BiffaturaNonEsente = ((bool)biffaN);
                                 if (biffaR != null) prescrizione.BiffaturaReddito = ((bool)biffaR);
-                                prescrizione.Tipo = TipoDocumento.Ricovero;
+                                prescrizione.Tipo = TipoDocumento.PRESCRIZIONERICOVERO;
                                 sql = "SELECT EVENTI_PRINCIPALE.*, EVENTI_RICETTA.*, EVENTI_DIAGNOSI.Id_ICD, EVENTI_DIAGNOSI.DescrizioneICD " +
                                       "FROM ((EVENTI_PRINCIPALE INNER JOIN EVENTI_RICETTA ON EVENTI_PRINCIPALE.Id_Eventi = EVENTI_RICETTA.Id_Evento) " +
                                       "LEFT JOIN EVENTI_DIAGNOSI ON EVENTI_PRINCIPALE.Id_Diagnosi = EVENTI_DIAGNOSI.Id_Diagnosi) " +
@@ -1774,14 +1774,14 @@ namespace LansaRen.DALVenere
                 Medico requesterInfo = GetMedico(UserId);
                 Paziente patientInfo = GetPaziente(PatientId);
 
-                Partecipante medicoPart = new Partecipante(RuoloPartecipazione.Correlata, ownerInfo);
-                Partecipante richiedentePart = new Partecipante(RuoloPartecipazione.Autore, requesterInfo);
-                Partecipante patientPart = new Partecipante(RuoloPartecipazione.Soggetto, patientInfo);
+                Partecipante medicoPart = new Partecipante(RuoloPartecipazione.CUSTODE, ownerInfo);
+                Partecipante richiedentePart = new Partecipante(RuoloPartecipazione.AUTORE, requesterInfo);
+                Partecipante patientPart = new Partecipante(RuoloPartecipazione.SOGGETTO, patientInfo);
 
                 vaccinazione.Partecipanti.Add(medicoPart);
                 if (!requesterInfo.Collaboratore) vaccinazione.Partecipanti.Add(richiedentePart);
                 vaccinazione.Partecipanti.Add(patientPart);
-                vaccinazione.Tipo = TipoDocumento.Vaccinazione;
+                vaccinazione.Tipo = TipoDocumento.VACCINAZIONE;
 
                 // Recupero dati relativi alla vaccinazione
                 string sql = "SELECT EVENTI_VACCINI.*, EVENTI_PRINCIPALE.DataInserimento AS DataCreazione, PAZIENTI.* " +
@@ -1801,8 +1801,8 @@ namespace LansaRen.DALVenere
                     vaccinazione.AddID(CodInterno, CodeSystemName.CODICEINTERNOAPPLICATIVOCC);
 
                     vaccinazione.DataCreazione = Utils.GetValueOrDefault<DateTime>(drRead, "DataCreazione");
-                    vaccinazione.LivelloRiservatezza = LivelloRiservatezzaDocumento.Normale;
-                    vaccinazione.Stato = StatoDocumento.Confermato;
+                    vaccinazione.LivelloRiservatezza = LivelloRiservatezzaDocumento.NORMALE;
+                    vaccinazione.Stato = StatoDocumento.COMPLETATO;
 
                     // Both dates come from the event's insertion date. No separate administration
                     // date is read.
@@ -1910,14 +1910,14 @@ namespace LansaRen.DALVenere
                 Paziente patientInfo = GetPaziente(PatientId);
 
                 CertificatoINPS certificato = new CertificatoINPS();
-                Partecipante medicoPart = new Partecipante(RuoloPartecipazione.Correlata, ownerInfo);
-                Partecipante richiedentePart = new Partecipante(RuoloPartecipazione.Autore, requesterInfo);
-                Partecipante patientPart = new Partecipante(RuoloPartecipazione.Soggetto, patientInfo);
+                Partecipante medicoPart = new Partecipante(RuoloPartecipazione.CUSTODE, ownerInfo);
+                Partecipante richiedentePart = new Partecipante(RuoloPartecipazione.AUTORE, requesterInfo);
+                Partecipante patientPart = new Partecipante(RuoloPartecipazione.SOGGETTO, patientInfo);
                 certificato.Partecipanti.Add(medicoPart);
 
                 if (!requesterInfo.Collaboratore) certificato.Partecipanti.Add(richiedentePart);
                 certificato.Partecipanti.Add(patientPart);
-                certificato.Tipo = TipoDocumento.CertificatoINPS;
+                certificato.Tipo = TipoDocumento.CERTIFICATOINPS;
 
                 string sql = "SELECT EVENTI_INPS.*, EVENTI_PRINCIPALE.Id_Diagnosi, EVENTI_PRINCIPALE.DataInserimento, CertificatiINPS.*, " +
                       "EVENTI_DIAGNOSI.Id_ICD, EVENTI_DIAGNOSI.DescrizioneICD, " +
@@ -1941,8 +1941,8 @@ namespace LansaRen.DALVenere
                     string CodInterno = GetCodiceInternoApplicativo_INPS(INPSId);
                     certificato.AddID(CodInterno, CodeSystemName.CODICEINTERNOAPPLICATIVOCC);
                     certificato.DataCreazione = Utils.GetValueOrDefault<DateTime>(drReadError, "DataInserimento");
-                    certificato.Stato = StatoDocumento.Confermato;
-                    certificato.LivelloRiservatezza = LivelloRiservatezzaDocumento.Normale;
+                    certificato.Stato = StatoDocumento.COMPLETATO;
+                    certificato.LivelloRiservatezza = LivelloRiservatezzaDocumento.NORMALE;
 
                     certificato.AmmalatoDal = Utils.GetValueOrDefault<DateTime>(drReadError, "DataInizioPrognosi").Date;
                     certificato.Prognosi = Utils.GetValueOrDefault<DateTime>(drReadError, "DataFinePrognosi").Date;
@@ -2033,14 +2033,14 @@ namespace LansaRen.DALVenere
                 Paziente patientInfo = GetPaziente(PatientId);
 
                 CertificatoINAIL certINAIL = new CertificatoINAIL();
-                Partecipante medicoPart = new Partecipante(RuoloPartecipazione.Correlata, ownerInfo);
-                Partecipante richiedentePart = new Partecipante(RuoloPartecipazione.Autore, requesterInfo);
-                Partecipante patientPart = new Partecipante(RuoloPartecipazione.Soggetto, patientInfo);
+                Partecipante medicoPart = new Partecipante(RuoloPartecipazione.CUSTODE, ownerInfo);
+                Partecipante richiedentePart = new Partecipante(RuoloPartecipazione.AUTORE, requesterInfo);
+                Partecipante patientPart = new Partecipante(RuoloPartecipazione.SOGGETTO, patientInfo);
                 certINAIL.Partecipanti.Add(medicoPart);
 
                 if (!requesterInfo.Collaboratore) certINAIL.Partecipanti.Add(richiedentePart);
                 certINAIL.Partecipanti.Add(patientPart);
-                certINAIL.Tipo = TipoDocumento.CertificatoINAIL;
+                certINAIL.Tipo = TipoDocumento.CERTIFICATOINAIL;
 
                 string sql = "SELECT EVENTI_INAIL.*, EVENTI_PRINCIPALE.Id_Diagnosi, EVENTI_PRINCIPALE.DataInserimento, " +
                              "EVENTI_DIAGNOSI.Id_ICD, EVENTI_DIAGNOSI.DescrizioneICD " +
@@ -2065,8 +2065,8 @@ namespace LansaRen.DALVenere
                         certINAIL.Diagnosi = Utils.GetValueOrDefault<string>(drReadError, "DescrizioneICD");
                     }
                     certINAIL.DataCreazione = Utils.GetValueOrDefault<DateTime>(drReadError, "DataInserimento");
-                    certINAIL.LivelloRiservatezza = LivelloRiservatezzaDocumento.Normale;
-                    certINAIL.Stato = StatoDocumento.Confermato;
+                    certINAIL.LivelloRiservatezza = LivelloRiservatezzaDocumento.NORMALE;
+                    certINAIL.Stato = StatoDocumento.COMPLETATO;
 
                     string varAltreAnnotazioni = CodificheCC.DecodificaRTF(Utils.GetValueOrDefault<string>(drReadError, "NoteReferti"));
                     if (varAltreAnnotazioni.Trim() != string.Empty) certINAIL.AltreAnnotazioni = varAltreAnnotazioni;
@@ -2500,7 +2500,7 @@ namespace LansaRen.DALVenere
                 {
                     LansaRen.Models.Vaccinaz vaccinaz = new LansaRen.Models.Vaccinaz();
 
-                    vaccinaz.Tipo = TipoDocumento.Vaccinazione;
+                    vaccinaz.Tipo = TipoDocumento.VACCINAZIONE;
                     vaccinaz.DataEffettuazione = Utils.GetValueOrDefault<DateTime>(drRead, "DataCreazione");
                     vaccinaz.DataCreazione = Utils.GetValueOrDefault<DateTime>(drRead, "DataCreazione");
 
@@ -3179,7 +3179,7 @@ namespace LansaRen.DALVenere
             try
             {
                 CertificatoINPS certINPS = new CertificatoINPS();
-                certINPS.Tipo = TipoDocumento.CertificatoINPS;
+                certINPS.Tipo = TipoDocumento.CERTIFICATOINPS;
 
                 string SQL1 = "SELECT Riepil.*, SUGGERIT.*, CERT_INPS.* FROM (RIEPIL LEFT JOIN SUGGERIT " +
                               "ON RIEPIL.cod_pre = SUGGERIT.cod_pre) " +
@@ -3201,8 +3201,8 @@ namespace LansaRen.DALVenere
                     certINPS.AddID(CodInterno, CodeSystemName.CODICEINTERNOAPPLICATIVOCC);
                     certINPS.DataCreazione = Utils.GetValueOrDefault<DateTime>(drRead, "da_pre");
 
-                    certINPS.Stato = StatoDocumento.Confermato;
-                    certINPS.LivelloRiservatezza = LivelloRiservatezzaDocumento.Normale;
+                    certINPS.Stato = StatoDocumento.COMPLETATO;
+                    certINPS.LivelloRiservatezza = LivelloRiservatezzaDocumento.NORMALE;
 
                     certINPS.AmmalatoDal = Utils.GetValueOrDefault<DateTime>(drRead, "data_mal").Date;
                     certINPS.Prognosi = Utils.GetValueOrDefault<DateTime>(drRead, "data_progn").Date;
@@ -3266,7 +3266,7 @@ namespace LansaRen.DALVenere
             try
             {
                 CertificatoINAIL certInail = new CertificatoINAIL();
-                certInail.Tipo = TipoDocumento.CertificatoINAIL;
+                certInail.Tipo = TipoDocumento.CERTIFICATOINAIL;
 
                 string SQL1 = "SELECT Riepil.*, SUGGERIT.*, CERT_INAIL.* FROM (RIEPIL LEFT JOIN SUGGERIT " +
                               "ON RIEPIL.cod_pre = SUGGERIT.cod_pre) " +
@@ -3284,8 +3284,8 @@ namespace LansaRen.DALVenere
                     certInail.Diagnosi = Utils.GetValueOrDefault<string>(drRead, "sDiagnosi");
 
                     certInail.DataCreazione = Utils.GetValueOrDefault<DateTime>(drRead, "da_pre");
-                    certInail.LivelloRiservatezza = LivelloRiservatezzaDocumento.Normale;
-                    certInail.Stato = StatoDocumento.Confermato;
+                    certInail.LivelloRiservatezza = LivelloRiservatezzaDocumento.NORMALE;
+                    certInail.Stato = StatoDocumento.COMPLETATO;
 
                     string varAltreAnnotazioni = Utils.GetValueOrDefault<string>(drRead, "sNoteAgg");
                     if (varAltreAnnotazioni.Trim() != string.Empty) certInail.AltreAnnotazioni = varAltreAnnotazioni;

@@ -14,16 +14,7 @@ using System.Data.SqlClient;
 using valvivex.Integra.Model.Soggetti;
 using valvivex.Integra.Model.AttiClinici.Partecipanti;
 using valvivex.Integra.Model.Liste;
-using valvivex.Integra.Model.AttiClinici.Validazione;
 using valvivex.Integra.Model.CustomTypes;
-using valvivex.Integra.Model.AttiClinici.VistaOccultamento;
-using valvivex.Integra.Model.CustomTypes.RichiestaConsensi;
-using valvivex.Integra.Model.AttiClinici.Documenti;
-using valvivex.Integra.Model.CustomTypes.Documenti;
-using valvivex.Integra.Model.CustomTypes.Documenti.Costanti;
-using valvivex.Integra.Model.CustomTypes.Documenti.Costanti.Infanzia;
-using valvivex.Integra.Model.CustomTypes.Documenti.Firma;
-using valvivex.Integra.Model.CustomTypes.Liste;
 using System.Collections;
 
 namespace LansaRen.DALVenere
@@ -409,7 +400,7 @@ namespace LansaRen.DALVenere
                         paziente.ComuneNascita = comune;
                     }
                     // Partecipanti
-                    Partecipante DestinatarioPart = new Partecipante(RuoloPartecipazione.Destinatario, paziente);
+                    Partecipante DestinatarioPart = new Partecipante(RuoloPartecipazione.SOGGETTO, paziente);
                     PartecipantiCollection partecipanti = new PartecipantiCollection();
                     partecipanti.Add(DestinatarioPart);
                     prestazione.Partecipanti = partecipanti;

@@ -6,8 +6,6 @@ using System.Data;
 using System.Data.OleDb;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using valvivex.Integra.Model.Errori;
-using valvivex.Integra.Model.Referti;
 using valvivex.Integra.Model.Settings;
 
 namespace LansaRen.DALVenere
@@ -75,7 +73,7 @@ namespace LansaRen.DALVenere
 
             // STP patients carry the same code under both STP and MEFCF. Everyone else gets MEFCF
             // only.
-            if (pz.Tipo == TipoAssistito.STP)
+            if (pz.Tipo == TipoAssistito.STP_STRANIEROTEMPORANEAMENTEPRESENTE)
             {
 
                 pz.IDs.Add(new ID(reader.GetValueOrDefault<string>("cod_fisc"), CodeSystemName.STP));

@@ -613,12 +613,12 @@ namespace LansaRen.DALVenere
                     if (!string.IsNullOrEmpty(Utils.GetValueOrDefault<string>(drs, "LuogoNascita")))
                         pazRicetta.ComuneNascita = Codifiche.DecodificaNomeComune(Utils.GetValueOrDefault<string>(drs, "LuogoNascita"), true);
                     //compongo il partecipante paziente
-                    valvivex.Integra.Model.AttiClinici.Partecipanti.Partecipante pPaziente = new valvivex.Integra.Model.AttiClinici.Partecipanti.Partecipante(valvivex.Integra.Model.AttiClinici.Partecipanti.RuoloPartecipazione.Paziente, pazRicetta);
+                    valvivex.Integra.Model.AttiClinici.Partecipanti.Partecipante pPaziente = new valvivex.Integra.Model.AttiClinici.Partecipanti.Partecipante(valvivex.Integra.Model.AttiClinici.Partecipanti.RuoloPartecipazione.SOGGETTO, pazRicetta);
                     //componi la lista di partecipanti
                     valvivex.Integra.Model.Liste.PartecipantiCollection lPart = new valvivex.Integra.Model.Liste.PartecipantiCollection();
                     lPart.Add(pPaziente);
                     cVaccinazione.Partecipanti = lPart;
-                    cVaccinazione.Tipo = valvivex.Integra.Model.AttiClinici.TipoDocumento.Scheda_Vaccinazione;
+                    cVaccinazione.Tipo = valvivex.Integra.Model.AttiClinici.TipoDocumento.VACCINAZIONE;
                     //dettagli documento vaccinazione
                     cVaccinazione.DataEffettuazione = Utils.GetValueOrDefault<System.DateTime>(drs, "DataVaccino");
                     cVaccinazione.DataCreazione = Utils.GetValueOrDefault<System.DateTime>(drs, "DataReg");

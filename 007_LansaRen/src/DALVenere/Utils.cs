@@ -33,6 +33,54 @@ namespace LansaRen.DALVenere
         }
 
         /// <summary>
+        /// Event type of a prescription (EVENTI_RICETTA.Id_TipoEvento); the first of each kind is
+        /// the SSN one (CodificheCC.DecodificaPrescrizioneSSN).
+        /// </summary>
+        internal enum TipoRicetta
+        {
+            Farmaceutica = 1,
+            PrestazioneSpecialisticaZ1 = 4,
+            PrestazioneSpecialisticaZ2 = 5,
+            PrestazioneSpecialisticaZ3 = 6,
+            PrestazioniOds1 = 7,
+            PrestazioniOds2 = 8,
+            PrestazioniOds3 = 9,
+            PrestazioneSpecialistica1 = 10,
+            PrestazioneSpecialistica2 = 11,
+            PrestazioneSpecialistica3 = 12,
+            PrestazioneSpecialistica = 13,
+            PrestazioneFarmaceutica = 15,
+            RicoveroNuova = 17
+        }
+
+        /// <summary>
+        /// Kind of INPS visit (CertificatiINPS.ID_TIPO_VISITA_INPS).
+        /// </summary>
+        internal enum VisitaType
+        {
+            Ambulatoriale = 1,
+            Domiciliare = 2,
+            AmbulatorialeSpecialistica = 3
+        }
+
+        /// <summary>
+        /// How a prescription came about (EVENTI_RICETTA.Id_FlagTipoPrescrizione); 0 is a suggested
+        /// one.
+        /// </summary>
+        internal enum TipoComWeb
+        {
+            Proattivo = 1
+        }
+
+        /// <summary>
+        /// State of a problem (problems.stato_probl).
+        /// </summary>
+        internal enum StatoProblema
+        {
+            Chiuso = 2
+        }
+
+        /// <summary>
         /// Jet connection template; the placeholders are, in order, password, user ID, database
         /// file and workgroup file.
         /// </summary>
@@ -112,7 +160,7 @@ namespace LansaRen.DALVenere
 
         /// <summary>
         /// Returns null without opening anything when either part is empty. Tipo values with no
-        /// path or name mapping, such as Data5 and Data3, produce empty strings and so end up here.
+        /// path or name mapping produce empty strings and so end up here.
         /// </summary>
         static internal IDbConnection OpenConnection(string percorso, string archivio)
         {
@@ -183,8 +231,8 @@ namespace LansaRen.DALVenere
         }
 
         /// <summary>
-        /// Maps each database kind to its folder. Data5, Data3 and VDB_UTENTI_SERVER have no case
-        /// and get an empty string.
+        /// Maps each database kind to its folder. VDB_UTENTI_SERVER has no case and gets an empty
+        /// string.
         /// </summary>
         static internal string GetConnectionPath(TipoDbVenere tipo)
         {
@@ -221,6 +269,8 @@ namespace LansaRen.DALVenere
                     returnPath = System.IO.Path.Combine(patAppl,"Venere.mdb");
                     break;
                 case TipoDbVenere.VDB_PERSONALIZZAZIONI:
+                case TipoDbVenere.Data3:
+                case TipoDbVenere.Data5:
                     returnPath = patAppl;
                     break;
             }
@@ -257,6 +307,12 @@ namespace LansaRen.DALVenere
                     break;
                 case TipoDbVenere.VDB_PERSONALIZZAZIONI:
                     returnName = "Utenti.mdb";
+                    break;
+                case TipoDbVenere.Data3:
+                    returnName = "Data3.mdb";
+                    break;
+                case TipoDbVenere.Data5:
+                    returnName = "Data5.mdb";
                     break;
             }
 
@@ -554,7 +610,7 @@ namespace LansaRen.DALVenere
         /// without zero padding, e.g. 5-3-2024. Nothing is written if the Log folder does not
         /// exist, and every failure is swallowed so logging never throws.
         /// </summary>
-        internal static void ErrorLogger(Exception ex)
+        internal static void ErrorLogger(this Exception ex)
         {
             try
             {

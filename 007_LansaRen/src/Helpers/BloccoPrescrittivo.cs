@@ -77,7 +77,7 @@ namespace LansaRen.Helpers
         {
             try
             {
-                var prescrittore = prescription.Partecipanti.GetParticipantbyRule(valvivex.Integra.Model.AttiClinici.Partecipanti.RuoloPartecipazione.Redattore);
+                var prescrittore = prescription.Partecipanti.GetParticipantbyRule(valvivex.Integra.Model.AttiClinici.Partecipanti.RuoloPartecipazione.AUTORE);
                 if (prescrittore == null)
                     return;
 
@@ -88,7 +88,7 @@ namespace LansaRen.Helpers
 
                 // The catalogue check applies only to specialist prescriptions with region code
                 // 16. SSN is only ever set to false here, never back to true.
-                if (prescription.Tipo == valvivex.Integra.Model.AttiClinici.TipoDocumento.TerapiaPrescrizioneSpecialistica && codReg == 16)
+                if (prescription.Tipo == valvivex.Integra.Model.AttiClinici.TipoDocumento.PRESCRIZIONESPECIALISTICA && codReg == 16)
                 {
                     foreach (ItemPrescrizioneSpecialistica item in prescription.ListaItemPrescrizione)
                     {

@@ -5,7 +5,6 @@ using System.Runtime.Serialization;
 using valvivex.Integra.Model;
 using valvivex.Integra.Model.CustomTypes;
 using valvivex.Integra.Model.Entita;
-using valvivex.Integra.Model.SSN;
 
 using LansaRen.DALVenere;
 

@@ -9,6 +9,9 @@ namespace valvivex.Integra.Model.AttiClinici.CertificatiINAIL
 		INIZIO = 0,
 		CONTINUATIVO = 1,
 		DEFINITIVO = 2,
-		RIAMMISSIONETEMPORANEA = 3
+		RIAMMISSIONETEMPORANEA = 3,
+		SOSPENSIONE = 4,
+		MODIFICA = 5,
+		RIPRESA = 6
 	}
 }

@@ -8,6 +8,9 @@ namespace valvivex.Integra.Model.AttiClinici.CertificatiINPS
 	{
 		INIZIO = 0,
 		CONTINUATIVA = 1,
-		RICADUTA = 2
+		RICADUTA = 2,
+		PROTOCOLLO = 3,
+		MALATTIA = 4,
+		TELEMATICO1 = 5
 	}
 }

@@ -9,5 +9,18 @@ namespace valvivex.Integra.Model.AttiClinici.PatientSummary
     [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/DrareFen.Integra.Model")]
     public class TipoAllergia: Entita.Identifiable
     {       
+        /// <summary>
+        /// A new instance each time, as callers own what they set.
+        /// </summary>
+        public static TipoAllergia Allergia { get { return Crea("ALLERGIA", "Allergia"); } }
+
+        public static TipoAllergia Intolleranza { get { return Crea("INTOLLERANZA", "Intolleranza"); } }
+
+        static TipoAllergia Crea(string codice, string descrizione)
+        {
+            TipoAllergia tipo = new TipoAllergia();
+            tipo.AddID(codice, Entita.CodeSystemName.UNCODEDINFO, descrizione);
+            return tipo;
+        }
     }
 }
