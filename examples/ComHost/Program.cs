@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
+
+namespace ComHost
+{
+    /// <summary>
+    /// The practice program's side of a COM class, as there is no COM here: creates the class by
+    /// its ProgId or full name from the given assembly, as CreateObject would, then calls its
+    /// methods by name on that one instance, each argument converted from text to the parameter's
+    /// type, and prints each result (and each out parameter).
+    ///
+    /// ComHost.exe ASSEMBLY PROGID|CLASS METHOD [ARG...] [-- METHOD [ARG...]]...
+    /// </summary>
+    static class Program
+    {
+        [STAThread]
+        static int Main(string[] args)
+        {
+            if (args.Length < 3)
+            {
+                Console.Error.WriteLine("ComHost.exe ASSEMBLY PROGID|CLASS METHOD [ARG...] [-- METHOD [ARG...]]...");
+                return 2;
+            }
+            Assembly assembly = Assembly.LoadFrom(args[0]);
+            Type type = assembly.GetTypes().FirstOrDefault(t => t.FullName == args[1]
+                || t.GetCustomAttributes(typeof(ProgIdAttribute), false).Cast<ProgIdAttribute>().Any(p => p.Value == args[1]));
+            if (type == null)
+            {
+                Console.Error.WriteLine("No class " + args[1] + " in " + args[0]);
+                return 2;
+            }
+            object instance = Activator.CreateInstance(type);
+
+            int failed = 0;
+            var call = new List<string>();
+            foreach (string arg in args.Skip(2).Concat(new[] { "--" }))
+            {
+                if (arg != "--")
+                {
+                    call.Add(arg);
+                    continue;
+                }
+                if (!Call(instance, call[0], call.Skip(1).ToArray())) failed++;
+                call.Clear();
+            }
+            return failed == 0 ? 0 : 1;
+        }
+
+        static bool Call(object instance, string name, string[] values)
+        {
+            MethodInfo method = instance.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+                .FirstOrDefault(m => m.Name == name && m.GetParameters().Count(p => !p.IsOut) == values.Length);
+            if (method == null)
+            {
+                Console.WriteLine(name + ": no public method with " + values.Length + " arguments");
+                return false;
+            }
+            ParameterInfo[] parameters = method.GetParameters();
+            var arguments = new object[parameters.Length];
+            int next = 0;
+            for (int i = 0; i < parameters.Length; i++)
+                if (!parameters[i].IsOut) arguments[i] = Convert(values[next++], parameters[i].ParameterType);
+
+            object result;
+            try
+            {
+                result = method.Invoke(instance, arguments);
+            }
+            catch (TargetInvocationException ex)
+            {
+                Console.WriteLine(name + " threw " + ex.InnerException.GetType().Name + ": " + ex.InnerException.Message);
+                return false;
+            }
+            Console.WriteLine(name + " = " + (method.ReturnType == typeof(void) ? "(void)" : Show(result)));
+            for (int i = 0; i < parameters.Length; i++)
+                if (parameters[i].IsOut) Console.WriteLine("  " + parameters[i].Name + " = " + Show(arguments[i]));
+            return true;
+        }
+
+        static object Convert(string value, Type type)
+        {
+            return TypeDescriptor.GetConverter(type).ConvertFromInvariantString(value);
+        }
+
+        static string Show(object value)
+        {
+            return value == null ? "(null)" : value.ToString();
+        }
+    }
+}
