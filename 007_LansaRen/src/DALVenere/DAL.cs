@@ -1754,8 +1754,8 @@ namespace LansaRen.DALVenere
 
         /// <summary>
         /// Builds one vaccination document. Unlike GetPrescrizione, the owner is the related party
-        /// here. A collaborator is left out as author. On a missing row or error, the partly built
-        /// object is returned, not null.
+        /// here. A collaborator is left out as author. A missing row gives null; on error, the
+        /// partly built object is returned.
         /// </summary>
         internal static Vaccinazione GetVaccinazione(int OwnerId, int UserId, int PatientId, int VaccinazioneId)
         {
@@ -1881,6 +1881,7 @@ namespace LansaRen.DALVenere
 
                     return vaccinazione;
                 }
+                return null;
             }
             catch (Exception ex)
             {

@@ -1,0 +1,80 @@
+using System;
+using Xunit;
+
+namespace Backend.Tests.LansaRen
+{
+    /// <summary>
+    /// A vaccination and the INPS and INAIL certificates of one patient of doctor 1, through the
+    /// COM class's hooks.
+    /// </summary>
+    public class VaccinazioneCertificatiTests : PracticeDatabases
+    {
+        public VaccinazioneCertificatiTests()
+        {
+            Sql(app, "Data3", "INSERT INTO UTENTE VALUES (1,0,0,'','ROSSI MARIO','RSSMRA60A01H501U',16,'101','123456','','','')");
+            Sql(medico, "Venere", "INSERT INTO ARCHIVIO VALUES (10,'VERDI','ANNA','F','1980-05-04 00:00:00','2001-02-03 00:00:00','','ASL BARI',0,'VIA ROMA 1','BARI','BA','70100'); " +
+                                  "INSERT INTO INF_GEN VALUES (10,'VRDNNA80E44A662Z','BARI',NULL,'','080555','','','','',''); " +
+                                  "INSERT INTO PAZIENTI VALUES (10,0,'VIA ROMA','1','BA','BARI','70100')");
+        }
+
+        [Fact]
+        public void VaccinationFromEachHookWithItsGuidWrittenBack()
+        {
+            Sql(app, "Data5", "INSERT INTO VacCatRischio VALUES ('R01','2','Malattie croniche'); INSERT INTO Vaccinazioni VALUES (5,'C','VAC_016','Antinfluenzale')");
+            Sql(app, "Ven_Work", "INSERT INTO SPEFAR VALUES (1,'026089019','VAXIGRIP','J07BB02'); INSERT INTO ATC VALUES ('J07BB02','Vaccino influenzale')");
+            Sql(medico, "Venere", "INSERT INTO EVENTI_PRINCIPALE VALUES (30,10,0,'','2023-11-02 10:00:00',''); " +
+                                  "INSERT INTO EVENTI_VACCINI VALUES (3,30,5,'[AIC]026089019','L123X','R01','2023','2024',1,'I','BS','C',2,'',NULL)");
+
+            var hooks = new Func<int, int, int, int, string>[] { serializer.RegistraVaccinazionePre, serializer.RegistraVaccinazionePost,
+                serializer.EliminaVaccinazionePre, serializer.EliminaVaccinazionePost, serializer.ModificaVaccinazionePre, serializer.ModificaVaccinazionePost };
+            // The GUID written on the first call is read back by every later one.
+            string first = hooks[0](1, 1, 10, 3);
+            Guid.Parse(first.Substring(first.IndexOf("<IDs><ID><Code>") + 15, 36));
+            foreach (var hook in hooks)
+            {
+                string xml = hook(1, 1, 10, 3);
+                Assert.Equal(first, xml);
+                Assert.Contains("<Code>2</Code><CodeSystemName>CATALOGOREGIONALECATEGORIEDIRISCHIO</CodeSystemName><DisplayName>Malattie croniche</DisplayName>", xml);
+                Assert.Contains("<Code>026089019</Code><CodeSystemName>AIC</CodeSystemName><DisplayName>VAXIGRIP</DisplayName>", xml);
+                Assert.Contains("<Lotto>L123X</Lotto><Tipologia><ID><Code>016</Code><CodeSystemName>CATALOGOREGIONALETIPOLOGIAVACCINO</CodeSystemName>", xml);
+                Assert.Contains("<SitoDiSomministrazione><ID><Code>BS</Code><CodeSystemName>CODICEINTERNOAPPLICATIVOCC</CodeSystemName><DisplayName>Braccio sinistro</DisplayName>", xml);
+                Assert.Contains("<Dose>2</Dose>", xml);
+                Assert.Equal("", hook(1, 1, 10, 4));
+            }
+        }
+
+        [Fact]
+        public void InpsCertificateWithHomeVisitAndReachability()
+        {
+            Sql(app, "Data5", "INSERT INTO ICD9 VALUES (250,'487','1','','Influenza con altre manifestazioni respiratorie')");
+            Sql(medico, "Venere", "INSERT INTO EVENTI_PRINCIPALE VALUES (70,10,700,'','2024-03-04 09:00:00',''); INSERT INTO EVENTI_DIAGNOSI VALUES (700,250,'Influenza'); " +
+                                  "INSERT INTO EVENTI_INPS VALUES (7,70,2,NULL); " +
+                                  "INSERT INTO CertificatiINPS VALUES (7,'2024-03-04 00:00:00','2024-03-08 00:00:00',2,'',0,1,'PRESSO BIANCHI','VIA MARE','12','70121','BARI','BA')");
+
+            string xml = serializer.GetCertificatoINPS(1, 1, 10, 7);
+            Assert.Contains("<Code>487.1</Code><CodeSystemName>ICD9CM</CodeSystemName>", xml);
+            Assert.Contains("<AmmalatoDal>2024-03-04T00:00:00</AmmalatoDal>", xml);
+            Assert.Contains("<Diagnosi>Influenza</Diagnosi><DomicilioAbituale><CAP>70100</CAP><Civico>1</Civico><Comune>BARI</Comune><Indirizzo>VIA ROMA</Indirizzo>", xml);
+            Assert.Contains("<GiorniPrognosi>5</GiorniPrognosi><MalattiaInTurno>false</MalattiaInTurno><Prognosi>2024-03-08T00:00:00</Prognosi>", xml);
+            Assert.Contains("<Reperibilita><CAP>70121</CAP><Civico>12</Civico><Comune>BARI</Comune><Indirizzo>VIA MARE</Indirizzo><Nominativo>PRESSO BIANCHI</Nominativo>", xml);
+            Assert.Contains("<TipoCertificato>MALATTIA</TipoCertificato><TipoVisita>D</TipoVisita>", xml);
+            Assert.Null(serializer.GetCertificatoINPS(1, 1, 10, 8));
+        }
+
+        [Fact]
+        public void InailCertificateWithRtfNotesAndAbandonmentTime()
+        {
+            Sql(medico, "Venere", "INSERT INTO EVENTI_PRINCIPALE VALUES (80,10,0,'','2024-05-06 11:00:00',''); " +
+                                  "INSERT INTO EVENTI_INAIL VALUES (8,80,1,'2024-05-06 00:00:00','2024-05-05 00:00:00','1899-12-30 14:37:00','2024-05-16 00:00:00',10," +
+                                  "'{\\rtf1\\ansi{\\fonttbl{\\f0 Arial;}}\\f0\\fs20 Caduta dalla scala\\par Contusione}','','','',1,0,'')");
+
+            string xml = serializer.GetCertificatoINAIL(1, 1, 10, 8);
+            Assert.Contains("<AltreAnnotazioni>Caduta dalla scala &#xD;\n Contusione</AltreAnnotazioni><DataAbbandonoLavoro>2024-05-05T14:37:00</DataAbbandonoLavoro>", xml);
+            Assert.Contains("<DataRipresaLavoro>2024-05-16T00:00:00</DataRipresaLavoro>", xml);
+            Assert.Contains("<GiorniPrognosi>10</GiorniPrognosi>", xml);
+            Assert.Contains("<NaturaCertificato>CONTINUATIVO</NaturaCertificato>", xml);
+            Assert.Contains("<PericoloDiVita>true</PericoloDiVita>", xml);
+            Assert.Null(serializer.GetCertificatoINAIL(1, 1, 10, 9));
+        }
+    }
+}
