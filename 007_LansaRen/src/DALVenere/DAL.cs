@@ -2479,7 +2479,9 @@ namespace LansaRen.DALVenere
 
                 string connectionString = Utils.GetConnectionString(Utils.TipoDbVenere.VDB_VENERE);
 
+                // Jet binds by position: each half of the UNION takes the patient in turn.
                 List<IDbDataParameter> parameters = new List<IDbDataParameter>();
+                parameters.Add(new OleDbParameter("@codePaziente", PatientId));
                 parameters.Add(new OleDbParameter("@codePaziente", PatientId));
 
                 // Missing bounds default to 31 December 1999 and now.
@@ -3168,8 +3170,7 @@ namespace LansaRen.DALVenere
         }
 
         /// <summary>
-        /// Lists INPS certificates (RIEPIL type 40). One certificate object is created before the
-        /// loop and refilled for every row.
+        /// Lists INPS certificates (RIEPIL type 40), one certificate object per row.
         /// </summary>
         internal static AttoClinicoCollection GetCertificatiINPS(int OwnerId, int UserId, int PatientId)
         {
@@ -3179,9 +3180,6 @@ namespace LansaRen.DALVenere
             IDataReader drRead = null;
             try
             {
-                CertificatoINPS certINPS = new CertificatoINPS();
-                certINPS.Tipo = TipoDocumento.CERTIFICATOINPS;
-
                 string SQL1 = "SELECT Riepil.*, SUGGERIT.*, CERT_INPS.* FROM (RIEPIL LEFT JOIN SUGGERIT " +
                               "ON RIEPIL.cod_pre = SUGGERIT.cod_pre) " +
                               "INNER JOIN CERT_INPS ON RIEPIL.cod_pre = CERT_INPS.cod_pre " +
@@ -3197,8 +3195,10 @@ namespace LansaRen.DALVenere
 
                 while (drRead.Read())
                 {
+                    CertificatoINPS certINPS = new CertificatoINPS();
+                    certINPS.Tipo = TipoDocumento.CERTIFICATOINPS;
                     // Prognosis days are counted inclusively, as in GetCertificatoINPS.
-                    string CodInterno = GetCodiceInternoApplicativo_INPS(Utils.GetValueOrDefault<int>(drRead, "tipo"));
+                    string CodInterno = GetCodiceInternoApplicativo_INPS(Utils.GetValueOrDefault<int>(drRead, "RIEPIL.cod_pre"));
                     certINPS.AddID(CodInterno, CodeSystemName.CODICEINTERNOAPPLICATIVOCC);
                     certINPS.DataCreazione = Utils.GetValueOrDefault<DateTime>(drRead, "da_pre");
 
@@ -3232,11 +3232,10 @@ namespace LansaRen.DALVenere
                     certINPS.Agevolazioni = Utils.GetValueOrDefault<string>(drRead, "Agevolazione");
                     certINPS.Trauma = Utils.GetValueOrDefault<bool>(drRead, "Trauma");
                     certINPS.GiornataLavorata = Utils.GetValueOrDefault<bool>(drRead, "GiornLavorata");
-                    // A problem is added only when both the text and the code are filled. The code
-                    // column is read as an int.
+                    // A problem is added only when both the text and its ICD9 code are filled.
                     if (Utils.GetValueOrDefault<string>(drRead, "sProblema") != "")
                         if (Utils.GetValueOrDefault<string>(drRead, "sCodProbl") != "")
-                            certINPS.Problemi.Add(CodificheCC.DecodificaProblema(Utils.GetValueOrDefault<int>(drRead, "sCodProbl")));
+                            certINPS.Problemi.Add(Codifiche.DecodificaProblemaICD9(Utils.GetValueOrDefault<string>(drRead, "sCodProbl")));
    
                     item.Dati.Add(certINPS);
                 }
@@ -3255,8 +3254,7 @@ namespace LansaRen.DALVenere
         }
 
         /// <summary>
-        /// Lists INAIL certificates (RIEPIL type 41). One certificate object is created before the
-        /// loop and refilled for every row.
+        /// Lists INAIL certificates (RIEPIL type 41), one certificate object per row.
         /// </summary>
         internal static AttoClinicoCollection GetCertificatiINAIL(int OwnerId, int UserId, int PatientId)
         {
@@ -3266,9 +3264,6 @@ namespace LansaRen.DALVenere
             IDataReader drRead = null;
             try
             {
-                CertificatoINAIL certInail = new CertificatoINAIL();
-                certInail.Tipo = TipoDocumento.CERTIFICATOINAIL;
-
                 string SQL1 = "SELECT Riepil.*, SUGGERIT.*, CERT_INAIL.* FROM (RIEPIL LEFT JOIN SUGGERIT " +
                               "ON RIEPIL.cod_pre = SUGGERIT.cod_pre) " +
                               "INNER JOIN CERT_INAIL ON RIEPIL.cod_pre = CERT_INAIL.cod_pre " +
@@ -3282,6 +3277,8 @@ namespace LansaRen.DALVenere
                 drRead = Utils.ExecuteReader(SQL1, Utils.GetConnectionString(Utils.TipoDbVenere.VDB_VENERE), parameters);
                 while (drRead.Read())
                 {
+                    CertificatoINAIL certInail = new CertificatoINAIL();
+                    certInail.Tipo = TipoDocumento.CERTIFICATOINAIL;
                     certInail.Diagnosi = Utils.GetValueOrDefault<string>(drRead, "sDiagnosi");
 
                     certInail.DataCreazione = Utils.GetValueOrDefault<DateTime>(drRead, "da_pre");
@@ -3330,8 +3327,7 @@ namespace LansaRen.DALVenere
         }
 
         /// <summary>
-        /// Lists other certificates: RIEPIL types above 19 except 40 and 41. One object is created
-        /// before the loop and refilled for every row.
+        /// Lists other certificates: RIEPIL types above 19 except 40 and 41, one object per row.
         /// </summary>
         internal static AttoClinicoCollection GetAltriCertificati(int OwnerId, int UserId, int PatientId)
         {
@@ -3341,8 +3337,6 @@ namespace LansaRen.DALVenere
             IDataReader drRead = null;
             try
             {
-                LansaRen.Models.AltroCertificato certAltro = new LansaRen.Models.AltroCertificato();
-
                 string SQL1 = "SELECT Riepil.*, SUGGERIT.*, RIEPIL3.* FROM (RIEPIL LEFT JOIN SUGGERIT " +
                               "ON RIEPIL.cod_pre = SUGGERIT.cod_pre) " +
                               "INNER JOIN RIEPIL3 ON RIEPIL.minsan = RIEPIL3.codice " +
@@ -3356,6 +3350,7 @@ namespace LansaRen.DALVenere
                 drRead = Utils.ExecuteReader(SQL1, Utils.GetConnectionString(Utils.TipoDbVenere.VDB_VENERE), parameters);
                 while (drRead.Read())
                 {
+                    LansaRen.Models.AltroCertificato certAltro = new LansaRen.Models.AltroCertificato();
                     certAltro.DataCreazione = Utils.GetValueOrDefault<DateTime>(drRead, "da_pre");
                     certAltro.NomeCertificato = Utils.GetValueOrDefault<string>(drRead, "descr");
 
