@@ -22,7 +22,9 @@ CREATE TABLE PartAgg (CodProd TEXT, Part_1 TEXT, Part_2 TEXT, Part_3 TEXT, Part_
 CREATE TABLE RegioniASL (
     CodRegASL TEXT, CodISTAT TEXT, EleAtt TEXT,
     Part_DisDir_1 TEXT, Part_DisDir_2 TEXT, Part_DisDir_3 TEXT, Part_DisDir_4 TEXT, Part_DisDir_5 TEXT,
-    Part_DisDir_6 TEXT, Part_DisDir_7 TEXT, Part_DisDir_8 TEXT, Part_DisDir_9 TEXT, Part_DisDir_10 TEXT
+    Part_DisDir_6 TEXT, Part_DisDir_7 TEXT, Part_DisDir_8 TEXT, Part_DisDir_9 TEXT, Part_DisDir_10 TEXT,
+    Part_DPC_1 TEXT, Part_DPC_2 TEXT, Part_DPC_3 TEXT, Part_DPC_4 TEXT, Part_DPC_5 TEXT,
+    Part_DPC_6 TEXT, Part_DPC_7 TEXT, Part_DPC_8 TEXT, Part_DPC_9 TEXT, Part_DPC_10 TEXT
 );
 CREATE TABLE DEFCAMPI (tiporec TEXT, Descrizione TEXT, offset DOUBLE, lunghezza DOUBLE, tabrifer TEXT);
 CREATE TABLE ANAMNESI (tipo TEXT, codice TEXT, descr TEXT);

@@ -1,59 +1,14 @@
 using System;
 using System.IO;
 using System.Linq;
-using LansaRen;
 using LansaRen.DALVenere;
-using Microsoft.Win32;
-using Mono.Data.Sqlite;
 using Xunit;
 
 namespace Backend.Tests.LansaRen
 {
-    /// <summary>
-    /// The COM class as the practice program calls it, on the practice's databases made from the
-    /// shipped schema afresh for each test, in a folder the registry points at. The folder stays the
-    /// same, as Mono keeps a key read once (as the code reads it, with a trailing backslash).
-    /// </summary>
-    public class SerializerTests : IDisposable
+    public class SerializerTests : PracticeDatabases
     {
         const string Ns = "xmlns=\"http://schemas.datacontract.org/2004/07/DrareFen.Integra.Model\"";
-        readonly string root = Path.Combine(Path.GetTempPath(), "lansaren-tests");
-        readonly string app, medico;
-        readonly Serializer serializer = new Serializer();
-
-        public SerializerTests()
-        {
-            app = Path.Combine(root, "app");
-            medico = Path.Combine(root, "medico");
-            if (Directory.Exists(root)) Directory.Delete(root, true);
-            Directory.CreateDirectory(Path.Combine(app, "Log"));
-            Directory.CreateDirectory(medico);
-            using (var key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\VALVIVEX\VENERE"))
-                key.SetValue("Path Applicativo", app);
-            using (var key = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\VB and VBA Program Settings\Venere\Ambiente"))
-                key.SetValue("VENERE_PATH", medico);
-            foreach (string db in new[] { "Data3", "Data5", "Ven_Work" })
-                Sql(app, db, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "db", db + ".sql")));
-            Sql(medico, "Venere", File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "db", "Venere.sql")));
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(root, true);
-        }
-
-        static void Sql(string folder, string db, string sql)
-        {
-            using (var connection = new SqliteConnection("Data Source=" + Path.Combine(folder, db + ".mdb")))
-            {
-                connection.Open();
-                using (var command = connection.CreateCommand())
-                {
-                    command.CommandText = sql;
-                    command.ExecuteNonQuery();
-                }
-            }
-        }
 
         [Fact]
         public void DoctorAndSubstituteWithOwner()

@@ -1413,8 +1413,8 @@ namespace LansaRen.DALVenere
         /// Builds one prescription document. The optional biffaR and biffaN flags override the
         /// exemption tick-boxes, and DPC overrides the per-drug DPC lookup. CodEseStampa is passed
         /// to the exemption decoder. AltreInfoRicettaStampa carries extra "$"-separated records of
-        /// "|"-separated fields. On a missing prescription or on error, a prescription with only
-        /// SSN = false is returned, never null.
+        /// "|"-separated fields. A missing prescription gives null; on error, a prescription with
+        /// only SSN = false is returned.
         /// </summary>
         internal static Prescrizione GetPrescrizione(int OwnerId, int UserId, int PatientId, int PrescriptionId, bool? biffaR=null, bool? biffaN=null, bool? DPC=null,
                                                      string CodEseStampa="", string AltreInfoRicettaStampa="")
@@ -1654,6 +1654,10 @@ namespace LansaRen.DALVenere
                                     item.Prestazione.AddID(Utils.GetValueOrDefault<string>(drRead, "CodPacchetto"), CodeSystemName.PACCHETTOPRESTAZIONI,
                                                                                     CodificheCC.GetDescrizionePrestazioneCatalogo(Utils.GetValueOrDefault<string>(drRead, "CodPacchetto")));
                                 }
+                                // The service's branch, from the region's catalogue when it has one:
+                                // the SIST check looks for it there.
+                                ID branca = CodificheCC.DecodificaBranca(Utils.GetValueOrDefault<int>(drRead, "ID_TblPrestazione"), asl);
+                                item.Prestazione.Branche.Add(new Branca(branca.Code, branca.CodeSystemName, branca.DisplayName));
 
                                 prescrizione.SSN = CodificheCC.DecodificaPrescrizioneSSN(TipoEvento);
                                             
@@ -1734,6 +1738,8 @@ namespace LansaRen.DALVenere
                             return prescrizione;
                     }
                 }
+                // No prescription with this id.
+                return null;
             }
             catch (Exception ex)
             {
@@ -1748,7 +1754,7 @@ namespace LansaRen.DALVenere
                 if (dbconn != null)
                     dbconn.Close();
             }
-            // Reached when the prescription row is missing or after a logged error.
+            // Reached after a logged error.
             return prescrizione;
         }
 
