@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using valvivex.it.AIS.Services.Clients;
 using System.Diagnostics;
-using valvivex.it.AIS.Connector.ServiceManagement;
 using System.IO;
 using System.Xml;
 using System.Collections.Specialized;

@@ -195,7 +195,7 @@ namespace valvivex.it.AIS.Connector.Common
             {
                 try
                 {
-                    if (String.Compare(Assembly.GetCallingAssembly().ManifestModule.Name, "Drarefen.Mdr2009.Client.exe", false) == 0)
+                    if (String.Compare(Assembly.GetEntryAssembly().ManifestModule.Name, "Drarefen.Mdr2009.Client.exe", false) == 0)
                     {
                         ipc = new FileSystemProcessComunication();
                     }

@@ -58,10 +58,15 @@ namespace valvivex.it.AIS.Connector.IPC.NamedPipe
             {
                 #region Server side - PipeAccessRules
 
-                System.IO.Pipes.PipeSecurity pipeSecurity = new PipeSecurity();
-                // Allow Users read and write access to the pipe. 
-                pipeSecurity.AddAccessRule(new PipeAccessRule("Users", PipeAccessRights.ReadWrite, System.Security.AccessControl.AccessControlType.Allow));
-                pipeSecurity.AddAccessRule(new PipeAccessRule(System.Security.Principal.WindowsIdentity.GetCurrent().Owner, PipeAccessRights.FullControl, System.Security.AccessControl.AccessControlType.Allow));
+                // Su Linux la pipe è un socket Unix, senza gli account di Windows.
+                System.IO.Pipes.PipeSecurity pipeSecurity = null;
+                if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                {
+                    pipeSecurity = new PipeSecurity();
+                    // Allow Users read and write access to the pipe. 
+                    pipeSecurity.AddAccessRule(new PipeAccessRule("Users", PipeAccessRights.ReadWrite, System.Security.AccessControl.AccessControlType.Allow));
+                    pipeSecurity.AddAccessRule(new PipeAccessRule(System.Security.Principal.WindowsIdentity.GetCurrent().Owner, PipeAccessRights.FullControl, System.Security.AccessControl.AccessControlType.Allow));
+                }
 
                 #endregion
 
@@ -102,11 +107,28 @@ namespace valvivex.it.AIS.Connector.IPC.NamedPipe
             Log.Information(message, "NamedPipe.Send");
             try
             {
-                pipeStream = new NamedPipeClientStream(".", pipeName, PipeDirection.Out, PipeOptions.WriteThrough);
+                bool windows = Environment.OSVersion.Platform == PlatformID.Win32NT;
+                pipeStream = new NamedPipeClientStream(".", pipeName, windows ? PipeDirection.Out : PipeDirection.InOut, PipeOptions.WriteThrough);
                 pipeStream.Connect(timeOut);
                 byte[] bytex = Encoding.UTF8.GetBytes(message);
                 pipeStream.Write(bytex, 0, bytex.Length);
-                pipeStream.WaitForPipeDrain();
+                if (windows)
+                {
+                    pipeStream.WaitForPipeDrain();
+                }
+                else
+                {
+                    // Su Linux la pipe è un socket Unix e WaitForPipeDrain non c'è: il server ha preso il messaggio
+                    // quando chiude la connessione accettata; se la lascia cadere senza accettarla, il socket è resettato.
+                    var socket = (System.Net.Sockets.Socket)pipeStream.SafePipeHandle.GetType().GetProperty("NamedPipeSocket", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(pipeStream.SafePipeHandle);
+                    System.Net.Sockets.SocketError error;
+                    socket.Shutdown(System.Net.Sockets.SocketShutdown.Send);
+                    socket.Receive(new byte[1], 0, 1, System.Net.Sockets.SocketFlags.None, out error);
+                    if (error != System.Net.Sockets.SocketError.Success)
+                    {
+                        throw new IOException("NamedPipe.Send: " + error);
+                    }
+                }
                 result = true;
             }
             catch (Exception ex)
@@ -220,10 +242,11 @@ namespace valvivex.it.AIS.Connector.IPC.NamedPipe
         /// </summary>
         private void StartSync(string pipeName)
         {
-            try
+            Log.Information("StartSync", "NamedPipeProcessComunication.StartSync");
+            while (awake)
             {
-                Log.Information("StartSync", "NamedPipeProcessComunication.StartSync");
-                while (awake)
+                // un messaggio che non è una AISrequest viene registrato nel log e l'ascolto continua
+                try
                 {
                     string messageReceived = NamedPipe.Listen(pipeName);
                     if (!string.IsNullOrEmpty(messageReceived) && messageReceived != this._stopListenMessage)
@@ -242,10 +265,10 @@ namespace valvivex.it.AIS.Connector.IPC.NamedPipe
                         break;
                     }
                 }
-            }
-            catch (Exception ex)
-            {
-                Log.Error(ex, "NamedPipeProcessComunication.StartSync");
+                catch (Exception ex)
+                {
+                    Log.Error(ex, "NamedPipeProcessComunication.StartSync");
+                }
             }
         }
 
@@ -327,7 +350,7 @@ namespace valvivex.it.AIS.Connector.IPC.NamedPipe
 
             public void Send(string message)
             {
-                NamedPipe.Send("valvivex.it.AIS.Connector", message, Context.SendTimeOut);
+                NamedPipe.Send(Context.endpoint, message, Context.SendTimeOut);
             }
 
             internal void Stop()
