@@ -4,6 +4,10 @@ using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Threading;
+using System.Windows.Forms;
 
 namespace ComHost
 {
@@ -11,7 +15,10 @@ namespace ComHost
     /// The practice program's side of a COM class, as there is no COM here: creates the class by
     /// its ProgId or full name from the given assembly, as CreateObject would, then calls its
     /// methods by name on that one instance, each argument converted from text to the parameter's
-    /// type, and prints each result (and each out parameter).
+    /// type, and prints each result (and each out parameter). A static class (or a static method)
+    /// is called without an instance. Where a method takes a listener (an interface), the host
+    /// passes its own, which prints each call made on it, whatever the argument's text; after that
+    /// call it pumps WinForms messages until a line (or the end) comes on its input, then goes on.
     ///
     /// ComHost.exe ASSEMBLY PROGID|CLASS METHOD [ARG...] [-- METHOD [ARG...]]...
     /// </summary>
@@ -33,7 +40,7 @@ namespace ComHost
                 Console.Error.WriteLine("No class " + args[1] + " in " + args[0]);
                 return 2;
             }
-            object instance = Activator.CreateInstance(type);
+            object instance = type.IsAbstract && type.IsSealed ? null : Activator.CreateInstance(type);
 
             int failed = 0;
             var call = new List<string>();
@@ -44,15 +51,15 @@ namespace ComHost
                     call.Add(arg);
                     continue;
                 }
-                if (!Call(instance, call[0], call.Skip(1).ToArray())) failed++;
+                if (!Call(type, instance, call[0], call.Skip(1).ToArray())) failed++;
                 call.Clear();
             }
             return failed == 0 ? 0 : 1;
         }
 
-        static bool Call(object instance, string name, string[] values)
+        static bool Call(Type type, object instance, string name, string[] values)
         {
-            MethodInfo method = instance.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+            MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
                 .FirstOrDefault(m => m.Name == name && m.GetParameters().Count(p => !p.IsOut) == values.Length);
             if (method == null)
             {
@@ -78,11 +85,37 @@ namespace ComHost
             Console.WriteLine(name + " = " + (method.ReturnType == typeof(void) ? "(void)" : Show(result)));
             for (int i = 0; i < parameters.Length; i++)
                 if (parameters[i].IsOut) Console.WriteLine("  " + parameters[i].Name + " = " + Show(arguments[i]));
+            if (parameters.Any(p => p.ParameterType.IsInterface)) PumpUntilInput();
             return true;
+        }
+
+        static void PumpUntilInput()
+        {
+            bool stopped = false;
+            new Thread(() => { Console.In.ReadLine(); stopped = true; }) { IsBackground = true }.Start();
+            while (!stopped)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+        }
+
+        /// <summary>The host's listener: prints each call made on it.</summary>
+        class Listener : RealProxy
+        {
+            public Listener(Type listener) : base(listener) { }
+
+            public override IMessage Invoke(IMessage message)
+            {
+                var call = (IMethodCallMessage)message;
+                Console.WriteLine("listener." + call.MethodName + "(" + string.Join(", ", call.InArgs.Select(Show)) + ")");
+                return new ReturnMessage(null, null, 0, call.LogicalCallContext, call);
+            }
         }
 
         static object Convert(string value, Type type)
         {
+            if (type.IsInterface) return new Listener(type).GetTransparentProxy();
             return TypeDescriptor.GetConverter(type).ConvertFromInvariantString(value);
         }
 
