@@ -121,7 +121,10 @@ namespace ComHost
 
         static string Show(object value)
         {
-            return value == null ? "(null)" : value.ToString();
+            if (value == null) return "(null)";
+            if (value.GetType().GetMethod("ToString", Type.EmptyTypes).DeclaringType != typeof(object)) return value.ToString();
+            // An object with no text of its own (a response) is shown by its public properties.
+            return "{" + string.Join(", ", value.GetType().GetProperties().Select(p => p.Name + "=" + Show(p.GetValue(value)))) + "}";
         }
     }
 }

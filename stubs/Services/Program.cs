@@ -35,6 +35,7 @@ namespace Services
             Directory.CreateDirectory(DataFolder);
             if (args.Length > 2) ApiKey = args[2];
 
+            Routes.Add("/PersonnelService/", Personnel);
             var listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + int.Parse(args[0]) + "/");
             listener.Start();

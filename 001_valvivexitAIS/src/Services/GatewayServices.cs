@@ -58,7 +58,7 @@ namespace valvivex.it.AIS.Services
                 string[] par = param.Split(',');
                 foreach (var item in par)
                 {
-                    var i = item.Split('=');
+                    var i = item.Split(new char[] { '=' }, 2);
                     dictParams.Add(i[0], i[1]);
                 }
             }

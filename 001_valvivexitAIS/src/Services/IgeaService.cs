@@ -174,7 +174,7 @@ namespace valvivex.it.AIS.Services
                 StringDictionary arg = HelperServices.ParseParam(args);
                 foreach (string key in arg.Keys)
                 {
-                    result = ReadData(userUID, fiscalCode, key.ToString()) == arg[key];
+                    result = result && ReadData(userUID, fiscalCode, key.ToString()) == arg[key];
                 }
             }
             return result;
