@@ -35,8 +35,9 @@ namespace Services
             Directory.CreateDirectory(DataFolder);
             if (args.Length > 2) ApiKey = args[2];
 
-            var listener = new HttpListener();
+            Routes.Add("/PersonnelService/", Personnel);
             Routes.Add("/tracking/", Tracking);
+            var listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + int.Parse(args[0]) + "/");
             listener.Start();
             Console.WriteLine("listening on http://127.0.0.1:" + args[0] + "/");

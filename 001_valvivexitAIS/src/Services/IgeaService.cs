@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using valvivex.it.AIS.Services.Clients;
 using System.Diagnostics;
-using valvivex.it.AIS.Connector.ServiceManagement;
 using System.IO;
 using System.Xml;
 using System.Collections.Specialized;
@@ -175,7 +174,7 @@ namespace valvivex.it.AIS.Services
                 StringDictionary arg = HelperServices.ParseParam(args);
                 foreach (string key in arg.Keys)
                 {
-                    result = ReadData(userUID, fiscalCode, key.ToString()) == arg[key];
+                    result = result && ReadData(userUID, fiscalCode, key.ToString()) == arg[key];
                 }
             }
             return result;

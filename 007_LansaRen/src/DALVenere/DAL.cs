@@ -1413,8 +1413,8 @@ namespace LansaRen.DALVenere
         /// Builds one prescription document. The optional biffaR and biffaN flags override the
         /// exemption tick-boxes, and DPC overrides the per-drug DPC lookup. CodEseStampa is passed
         /// to the exemption decoder. AltreInfoRicettaStampa carries extra "$"-separated records of
-        /// "|"-separated fields. On a missing prescription or on error, a prescription with only
-        /// SSN = false is returned, never null.
+        /// "|"-separated fields. A missing prescription gives null; on error, a prescription with
+        /// only SSN = false is returned.
         /// </summary>
         internal static Prescrizione GetPrescrizione(int OwnerId, int UserId, int PatientId, int PrescriptionId, bool? biffaR=null, bool? biffaN=null, bool? DPC=null,
                                                      string CodEseStampa="", string AltreInfoRicettaStampa="")
@@ -1654,6 +1654,10 @@ namespace LansaRen.DALVenere
                                     item.Prestazione.AddID(Utils.GetValueOrDefault<string>(drRead, "CodPacchetto"), CodeSystemName.PACCHETTOPRESTAZIONI,
                                                                                     CodificheCC.GetDescrizionePrestazioneCatalogo(Utils.GetValueOrDefault<string>(drRead, "CodPacchetto")));
                                 }
+                                // The service's branch, from the region's catalogue when it has one:
+                                // the SIST check looks for it there.
+                                ID branca = CodificheCC.DecodificaBranca(Utils.GetValueOrDefault<int>(drRead, "ID_TblPrestazione"), asl);
+                                item.Prestazione.Branche.Add(new Branca(branca.Code, branca.CodeSystemName, branca.DisplayName));
 
                                 prescrizione.SSN = CodificheCC.DecodificaPrescrizioneSSN(TipoEvento);
                                             
@@ -1734,6 +1738,8 @@ namespace LansaRen.DALVenere
                             return prescrizione;
                     }
                 }
+                // No prescription with this id.
+                return null;
             }
             catch (Exception ex)
             {
@@ -1748,14 +1754,14 @@ namespace LansaRen.DALVenere
                 if (dbconn != null)
                     dbconn.Close();
             }
-            // Reached when the prescription row is missing or after a logged error.
+            // Reached after a logged error.
             return prescrizione;
         }
 
         /// <summary>
         /// Builds one vaccination document. Unlike GetPrescrizione, the owner is the related party
-        /// here. A collaborator is left out as author. On a missing row or error, the partly built
-        /// object is returned, not null.
+        /// here. A collaborator is left out as author. A missing row gives null; on error, the
+        /// partly built object is returned.
         /// </summary>
         internal static Vaccinazione GetVaccinazione(int OwnerId, int UserId, int PatientId, int VaccinazioneId)
         {
@@ -1881,6 +1887,7 @@ namespace LansaRen.DALVenere
 
                     return vaccinazione;
                 }
+                return null;
             }
             catch (Exception ex)
             {
@@ -2478,7 +2485,9 @@ namespace LansaRen.DALVenere
 
                 string connectionString = Utils.GetConnectionString(Utils.TipoDbVenere.VDB_VENERE);
 
+                // Jet binds by position: each half of the UNION takes the patient in turn.
                 List<IDbDataParameter> parameters = new List<IDbDataParameter>();
+                parameters.Add(new OleDbParameter("@codePaziente", PatientId));
                 parameters.Add(new OleDbParameter("@codePaziente", PatientId));
 
                 // Missing bounds default to 31 December 1999 and now.
@@ -3167,8 +3176,7 @@ namespace LansaRen.DALVenere
         }
 
         /// <summary>
-        /// Lists INPS certificates (RIEPIL type 40). One certificate object is created before the
-        /// loop and refilled for every row.
+        /// Lists INPS certificates (RIEPIL type 40), one certificate object per row.
         /// </summary>
         internal static AttoClinicoCollection GetCertificatiINPS(int OwnerId, int UserId, int PatientId)
         {
@@ -3178,9 +3186,6 @@ namespace LansaRen.DALVenere
             IDataReader drRead = null;
             try
             {
-                CertificatoINPS certINPS = new CertificatoINPS();
-                certINPS.Tipo = TipoDocumento.CERTIFICATOINPS;
-
                 string SQL1 = "SELECT Riepil.*, SUGGERIT.*, CERT_INPS.* FROM (RIEPIL LEFT JOIN SUGGERIT " +
                               "ON RIEPIL.cod_pre = SUGGERIT.cod_pre) " +
                               "INNER JOIN CERT_INPS ON RIEPIL.cod_pre = CERT_INPS.cod_pre " +
@@ -3196,8 +3201,10 @@ namespace LansaRen.DALVenere
 
                 while (drRead.Read())
                 {
+                    CertificatoINPS certINPS = new CertificatoINPS();
+                    certINPS.Tipo = TipoDocumento.CERTIFICATOINPS;
                     // Prognosis days are counted inclusively, as in GetCertificatoINPS.
-                    string CodInterno = GetCodiceInternoApplicativo_INPS(Utils.GetValueOrDefault<int>(drRead, "tipo"));
+                    string CodInterno = GetCodiceInternoApplicativo_INPS(Utils.GetValueOrDefault<int>(drRead, "RIEPIL.cod_pre"));
                     certINPS.AddID(CodInterno, CodeSystemName.CODICEINTERNOAPPLICATIVOCC);
                     certINPS.DataCreazione = Utils.GetValueOrDefault<DateTime>(drRead, "da_pre");
 
@@ -3231,11 +3238,10 @@ namespace LansaRen.DALVenere
                     certINPS.Agevolazioni = Utils.GetValueOrDefault<string>(drRead, "Agevolazione");
                     certINPS.Trauma = Utils.GetValueOrDefault<bool>(drRead, "Trauma");
                     certINPS.GiornataLavorata = Utils.GetValueOrDefault<bool>(drRead, "GiornLavorata");
-                    // A problem is added only when both the text and the code are filled. The code
-                    // column is read as an int.
+                    // A problem is added only when both the text and its ICD9 code are filled.
                     if (Utils.GetValueOrDefault<string>(drRead, "sProblema") != "")
                         if (Utils.GetValueOrDefault<string>(drRead, "sCodProbl") != "")
-                            certINPS.Problemi.Add(CodificheCC.DecodificaProblema(Utils.GetValueOrDefault<int>(drRead, "sCodProbl")));
+                            certINPS.Problemi.Add(Codifiche.DecodificaProblemaICD9(Utils.GetValueOrDefault<string>(drRead, "sCodProbl")));
    
                     item.Dati.Add(certINPS);
                 }
@@ -3254,8 +3260,7 @@ namespace LansaRen.DALVenere
         }
 
         /// <summary>
-        /// Lists INAIL certificates (RIEPIL type 41). One certificate object is created before the
-        /// loop and refilled for every row.
+        /// Lists INAIL certificates (RIEPIL type 41), one certificate object per row.
         /// </summary>
         internal static AttoClinicoCollection GetCertificatiINAIL(int OwnerId, int UserId, int PatientId)
         {
@@ -3265,9 +3270,6 @@ namespace LansaRen.DALVenere
             IDataReader drRead = null;
             try
             {
-                CertificatoINAIL certInail = new CertificatoINAIL();
-                certInail.Tipo = TipoDocumento.CERTIFICATOINAIL;
-
                 string SQL1 = "SELECT Riepil.*, SUGGERIT.*, CERT_INAIL.* FROM (RIEPIL LEFT JOIN SUGGERIT " +
                               "ON RIEPIL.cod_pre = SUGGERIT.cod_pre) " +
                               "INNER JOIN CERT_INAIL ON RIEPIL.cod_pre = CERT_INAIL.cod_pre " +
@@ -3281,6 +3283,8 @@ namespace LansaRen.DALVenere
                 drRead = Utils.ExecuteReader(SQL1, Utils.GetConnectionString(Utils.TipoDbVenere.VDB_VENERE), parameters);
                 while (drRead.Read())
                 {
+                    CertificatoINAIL certInail = new CertificatoINAIL();
+                    certInail.Tipo = TipoDocumento.CERTIFICATOINAIL;
                     certInail.Diagnosi = Utils.GetValueOrDefault<string>(drRead, "sDiagnosi");
 
                     certInail.DataCreazione = Utils.GetValueOrDefault<DateTime>(drRead, "da_pre");
@@ -3329,8 +3333,7 @@ namespace LansaRen.DALVenere
         }
 
         /// <summary>
-        /// Lists other certificates: RIEPIL types above 19 except 40 and 41. One object is created
-        /// before the loop and refilled for every row.
+        /// Lists other certificates: RIEPIL types above 19 except 40 and 41, one object per row.
         /// </summary>
         internal static AttoClinicoCollection GetAltriCertificati(int OwnerId, int UserId, int PatientId)
         {
@@ -3340,8 +3343,6 @@ namespace LansaRen.DALVenere
             IDataReader drRead = null;
             try
             {
-                LansaRen.Models.AltroCertificato certAltro = new LansaRen.Models.AltroCertificato();
-
                 string SQL1 = "SELECT Riepil.*, SUGGERIT.*, RIEPIL3.* FROM (RIEPIL LEFT JOIN SUGGERIT " +
                               "ON RIEPIL.cod_pre = SUGGERIT.cod_pre) " +
                               "INNER JOIN RIEPIL3 ON RIEPIL.minsan = RIEPIL3.codice " +
@@ -3355,6 +3356,7 @@ namespace LansaRen.DALVenere
                 drRead = Utils.ExecuteReader(SQL1, Utils.GetConnectionString(Utils.TipoDbVenere.VDB_VENERE), parameters);
                 while (drRead.Read())
                 {
+                    LansaRen.Models.AltroCertificato certAltro = new LansaRen.Models.AltroCertificato();
                     certAltro.DataCreazione = Utils.GetValueOrDefault<DateTime>(drRead, "da_pre");
                     certAltro.NomeCertificato = Utils.GetValueOrDefault<string>(drRead, "descr");
 
