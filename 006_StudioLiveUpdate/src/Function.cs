@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Data;
 using System.Text;
 using System.Windows.Forms;
-using Studio;
+using static StudioLiveUpdate.Studio;
 using System.Threading;
 using System.Runtime.InteropServices;
 
@@ -120,7 +120,7 @@ namespace StudioLiveUpdate
             try 
             {
                 AISUser user = null;
-                Studio.Studio manager = new Studio.Studio();
+                Studio manager = new Studio();
                 manager.CheckCompleted += new EventHandler<UpdateEventArgs>(Manager_CheckCompleted);
                 string[] parameters = new string[] { };
                 // Each argument reuses parameters from the last argument that had a colon; an

@@ -34,7 +34,7 @@ namespace StudioLiveUpdate
         public void Agreement(string productCode, Version version, bool agree)
         {
             IAISProvider provider = ResolveProvider(productCode);
-            if (provider != null)
+            if (provider != null && agree)
             {
                 AgreementInfo agreement = new AgreementInfo();
                 agreement.AcceptanceDate = DateTime.Now;
@@ -297,7 +297,7 @@ namespace StudioLiveUpdate
 
                     timeElapsed = watch.Elapsed.TotalSeconds;
 
-                    provider.UpdateAvailable(updateAvailable ? UpdateStatus.UpdateAvailable : UpdateStatus.UpToDate);
+                    provider.UpdateAvailable(updateAvailable ? UpdateStatus.Found : UpdateStatus.NotFound);
                 }
 
                 manager.CheckCompleted -= Manager_CheckCompleted;

@@ -37,6 +37,7 @@ namespace Services
 
             var listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + int.Parse(args[0]) + "/");
+            Routes.Add("/LiveUpdates/", LiveUpdate);
             listener.Start();
             Console.WriteLine("listening on http://127.0.0.1:" + args[0] + "/");
             while (true)
