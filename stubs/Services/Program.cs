@@ -36,6 +36,7 @@ namespace Services
             if (args.Length > 2) ApiKey = args[2];
 
             Routes.Add("/PersonnelService/", Personnel);
+            Routes.Add("/LiveUpdates/", LiveUpdate);
             var listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + int.Parse(args[0]) + "/");
             listener.Start();
