@@ -32,7 +32,7 @@ namespace Backend.Tests.CydaBex
 
         readonly string dir = Path.Combine(Path.GetTempPath(), "cydabex-" + Guid.NewGuid().ToString("N"));
         readonly ResourceManager resources = new ResourceManager("CydaBex.Properties.Resources", typeof(Tracing).Assembly);
-        AppDomain[] domains = new AppDomain[0];
+        AppDomain domain;
         Process service;
 
         string Queue => Path.Combine(dir, "VALVIVEX", "CydaBex", "Trace.log");
@@ -46,15 +46,15 @@ namespace Backend.Tests.CydaBex
         public void Dispose()
         {
             StopService();
-            foreach (var domain in domains)
-                AppDomain.Unload(domain);
+            AppDomain.Unload(domain);
             Directory.Delete(dir, true);
         }
 
         Host Start()
         {
-            var domain = AppDomain.CreateDomain("CydaBex", null, AppDomain.CurrentDomain.SetupInformation);
-            domains = domains.Concat(new[] { domain }).ToArray();
+            if (domain != null)
+                AppDomain.Unload(domain);
+            domain = AppDomain.CreateDomain("CydaBex", null, AppDomain.CurrentDomain.SetupInformation);
             return (Host)domain.CreateInstanceAndUnwrap(typeof(Host).Assembly.FullName, typeof(Host).FullName);
         }
 
