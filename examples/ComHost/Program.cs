@@ -19,17 +19,21 @@ namespace ComHost
     /// is called without an instance. Where a method takes a listener (an interface), the host
     /// passes its own, which prints each call made on it, whatever the argument's text; after that
     /// call it pumps WinForms messages until a line (or the end) comes on its input, then goes on.
+    /// With -stay, it stays that many seconds after the last call, as the practice program stays
+    /// open while the class finishes what it does in the background.
     ///
-    /// ComHost.exe ASSEMBLY PROGID|CLASS METHOD [ARG...] [-- METHOD [ARG...]]...
+    /// ComHost.exe [-stay SECONDS] ASSEMBLY PROGID|CLASS METHOD [ARG...] [-- METHOD [ARG...]]...
     /// </summary>
     static class Program
     {
         [STAThread]
         static int Main(string[] args)
         {
+            int stay = args.Length > 1 && args[0] == "-stay" ? int.Parse(args[1]) : 0;
+            if (stay > 0) args = args.Skip(2).ToArray();
             if (args.Length < 3)
             {
-                Console.Error.WriteLine("ComHost.exe ASSEMBLY PROGID|CLASS METHOD [ARG...] [-- METHOD [ARG...]]...");
+                Console.Error.WriteLine("ComHost.exe [-stay SECONDS] ASSEMBLY PROGID|CLASS METHOD [ARG...] [-- METHOD [ARG...]]...");
                 return 2;
             }
             Assembly assembly = Assembly.LoadFrom(args[0]);
@@ -54,6 +58,7 @@ namespace ComHost
                 if (!Call(type, instance, call[0], call.Skip(1).ToArray())) failed++;
                 call.Clear();
             }
+            Thread.Sleep(stay * 1000);
             return failed == 0 ? 0 : 1;
         }
 

@@ -52,7 +52,8 @@ namespace Backend.Tests.LiveUpdate
 
         public void Dispose()
         {
-            AppDomain.Unload(domain);
+            // The domain is not unloaded: Mono 6.8 keeps the delegates it marshalled (the splash's
+            // WinForms) and later aborts the process when another domain starts WinForms.
             service.Kill();
             Directory.Delete(Folder, true);
         }
