@@ -38,7 +38,7 @@ namespace Backend.Tests.LansaRen
             Directory.Delete(root, true);
         }
 
-        protected static void Sql(string folder, string db, string sql)
+        internal static void Sql(string folder, string db, string sql)
         {
             using (var connection = new SqliteConnection("Data Source=" + Path.Combine(folder, db + ".mdb")))
             {

@@ -74,9 +74,9 @@ namespace Backend.Tests.LiveUpdate
 
         public object Get(string key, string name) => Registry.LocalMachine.OpenSubKey(key)?.GetValue(name);
 
-        public void Set(string key, string name, string value)
+        public void Set(string key, string name, string value, bool currentUser = false)
         {
-            using (RegistryKey rk = Registry.LocalMachine.CreateSubKey(key))
+            using (RegistryKey rk = (currentUser ? Registry.CurrentUser : Registry.LocalMachine).CreateSubKey(key))
                 rk.SetValue(name, value);
         }
 
@@ -90,7 +90,7 @@ namespace Backend.Tests.LiveUpdate
         }
     }
 
-    public class StudioLiveUpdateTests : IClassFixture<LiveUpdateService>
+    public partial class StudioLiveUpdateTests : IClassFixture<LiveUpdateService>
     {
         private const string Infantia = @"SOFTWARE\Melredex\SetupData\Infantia";
         private readonly LiveUpdateService service;

@@ -1,0 +1,94 @@
+using System;
+using System.IO;
+using Backend.Tests.LansaRen;
+using Mono.Data.Sqlite;
+using Xunit;
+
+namespace Backend.Tests.LiveUpdate
+{
+    /// <summary>
+    /// Login and component checks with a user, on the practice databases made from the shipped
+    /// schemas in the service's folder, which the registry points at (in the same AppDomain as the
+    /// other jobs: Mono's WinForms starts once per process).
+    /// </summary>
+    public partial class StudioLiveUpdateTests
+    {
+        private readonly string schemas = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../006_StudioLiveUpdate/db/");
+
+        private void Database(string folder, string db, string rows)
+        {
+            Directory.CreateDirectory(folder);
+            File.Delete(Path.Combine(folder, db + ".mdb"));
+            PracticeDatabases.Sql(folder, db, File.ReadAllText(schemas + db + ".sql") + rows);
+        }
+
+        private void Profim()
+        {
+            Forget();
+            foreach (string product in new[] { "Infantia", "Profim2000" })
+                foreach (string path in new[] { "Path Archivi Base", "Path Registry", "Path Archivi Personalizzazione" })
+                    program.Set(@"SOFTWARE\Melredex\" + product, path, service.Folder);
+            Database(service.Folder, "PROFB000", "INSERT INTO UTENTI VALUES (1, 0, '6f9619ff-8b86-d011-b42d-00c04fc964ff', 'PROF01', '0', 'MARIO', 'ROSSI', 'RSSMRA60A01H501U', '12', NULL, '058091');" +
+                "INSERT INTO UTENTI VALUES (2, 0, '6f9619ff-8b86-d011-b42d-00c04fc964fe', 'PROFI02', '0', 'ANNA', 'BIANCHI', 'BNCNNA70A41H501X', '12', NULL, NULL);" +
+                "INSERT INTO SETTINGS VALUES ('PROF01.0', 'Licensing', 'LicenseVersion', '1.0'), ('PROF01.0', 'Licensing', 'LicenseProductVersion', '3.0.0.200101');");
+            Database(service.Folder, "MelredexReg", "INSERT INTO FIMEREGAPP VALUES ('G', 'SNG-000123', '1', 'TEMP', 'TEMP');");
+            Database(service.Folder, "FIMP0001", "INSERT INTO ASLREGION VALUES ('058091', '120101');");
+        }
+
+        private void Forget()
+        {
+            foreach (string file in new[] { "licenses.txt", "checks.txt" })
+                File.Delete(Path.Combine(service.Folder, file));
+        }
+
+        private string[] Sent(string file) => File.Exists(Path.Combine(service.Folder, file)) ? File.ReadAllLines(Path.Combine(service.Folder, file)) : new string[0];
+
+        [Fact]
+        public void LoginSendsANewerLicenceOnceAndStoresIt()
+        {
+            Profim();
+            Assert.True(program.LiveUpdate("-a:2.1,PRO", "-l:PROF01,PRO", "-l:PROF01,PRO", "-l:NOBODY,PRO", "-a:2.1,INF", "-l:PROFI02"));
+
+            string sent = Assert.Single(Sent("licenses.txt"));
+            Assert.StartsWith("Submitted", sent);
+            Assert.Contains("\"ProductCustomerId\":\"pro:customers:000123; ext:customers:000123\",\"ProductUserId\":\"pro:users:RSSMRA60A01H501U\"", sent);
+            using (var connection = new SqliteConnection("Data Source=" + Path.Combine(service.Folder, "PROFB000.mdb")))
+            {
+                connection.Open();
+                var command = new SqliteCommand("SELECT sChiave || '=' || sValore FROM SETTINGS WHERE sCodUtente = 'PROF01.0' AND sChiave <> 'LicenseDate' ORDER BY sChiave", connection);
+                Assert.Equal("LicenseProductVersion=3.4.0." + File.GetLastWriteTime(Path.Combine(service.Folder, "Profim2000.exe")).ToString("yyMMdd"), command.ExecuteScalar());
+                command.CommandText += " DESC";
+                Assert.Equal("LicenseVersion=2.1", command.ExecuteScalar());
+            }
+        }
+
+        [Fact]
+        public void VenereLoginStoresTheLicenceInTheRegistry()
+        {
+            Forget();
+            string medico = Path.Combine(service.Folder, "medico7");
+            File.Copy(Path.Combine(service.Folder, "Profim2000.exe"), Path.Combine(service.Folder, "venere.exe"), true);
+            program.Set(@"software\VB and VBA Program Settings\Venere\Ambiente", "VENERE_WORK", service.Folder, true);
+            program.Set(@"software\valvivex\venere", "VersionAgree", "2.1");
+            program.Set(@"software\valvivex\venere\License", "user_7", "1.0|20240101120000|3.0.0.200101");
+            Database(service.Folder, "utenti", "INSERT INTO Medici_Gruppo VALUES (7, '" + medico + "', '6f9619ff-8b86-d011-b42d-00c04fc964fd');");
+            Database(medico, "utenti", "INSERT INTO Medico VALUES (7, 'LUCA', 'VERDI', NULL, 'VRDLCU65B02F205Z', 101);");
+            Database(medico, "venere", "INSERT INTO Regioni VALUES ('120', 'X');");
+
+            Assert.True(program.LiveUpdate("-l:7,VEN", "-l:7,VEN"));
+            Assert.Contains("\"ProductUserId\":\"ven:users:VRDLCU65B02F205Z\"", Assert.Single(Sent("licenses.txt")));
+            Assert.StartsWith("2.1|", (string)program.Get(@"software\valvivex\venere\License", "user_7"));
+        }
+
+        [Fact]
+        public void ComponentCheckCarriesTheUsersRegionAndAsl()
+        {
+            Profim();
+            Assert.True(program.LiveUpdate("-c:PRO,CODICE_UTENTE=PROF01,BDPF=2026.1.1"));
+
+            string check = Assert.Single(Sent("checks.txt"));
+            Assert.Contains("\"ProductCode\":\"PROFIM_BDPF\",\"ProductVersion\":\"2026.1.1\"", check);
+            Assert.Contains("\"Parameters\":[{\"Name\":\"Regione\",\"Value\":\"120\"},{\"Name\":\"ASL\",\"Value\":\"101\"}]", check);
+        }
+    }
+}
