@@ -1,4 +1,5 @@
 using System;
+using System.Data.Odbc;
 using System.IO;
 using Backend.Tests.LansaRen;
 using Mono.Data.Sqlite;
@@ -84,11 +85,48 @@ namespace Backend.Tests.LiveUpdate
         public void ComponentCheckCarriesTheUsersRegionAndAsl()
         {
             Profim();
+            Phronesis();
             Assert.True(program.LiveUpdate("-c:PRO,CODICE_UTENTE=PROF01,BDPF=2026.1.1"));
+            Assert.True(program.LiveUpdate("-c:PHW,CODICE_UTENTE=1,BDPF=2026.1.1"));
 
-            string check = Assert.Single(Sent("checks.txt"));
-            Assert.Contains("\"ProductCode\":\"PROFIM_BDPF\",\"ProductVersion\":\"2026.1.1\"", check);
-            Assert.Contains("\"Parameters\":[{\"Name\":\"Regione\",\"Value\":\"120\"},{\"Name\":\"ASL\",\"Value\":\"101\"}]", check);
+            string[] checks = Sent("checks.txt");
+            Assert.Equal(2, checks.Length);
+            Assert.Contains("\"ProductCode\":\"PROFIM_BDPF\",\"ProductVersion\":\"2026.1.1\"", checks[0]);
+            Assert.Contains("\"ProductCode\":\"PHRONESIS_BDPF\",\"ProductVersion\":\"2026.1.1\"", checks[1]);
+            Assert.All(checks, check => Assert.Contains("\"Parameters\":[{\"Name\":\"Regione\",\"Value\":\"120\"},{\"Name\":\"ASL\",\"Value\":\"101\"}]", check));
+        }
+
+        /// <summary>
+        /// Phronesis' tabadm is made through its ODBC driver, the PostgreSQL of .ci/run.
+        /// </summary>
+        private void Phronesis()
+        {
+            Forget();
+            File.Copy(Path.Combine(service.Folder, "Profim2000.exe"), Path.Combine(service.Folder, "phw.exe"), true);
+            foreach (string name in new[] { "path", "pathArchivi" })
+                program.Set(@"software\cgmitalia\phronesis", name, service.Folder, true);
+            program.Set(@"software\cgmitalia\phronesis", "Regione", "120", true);
+            program.Set(@"software\valvivex\phronesis\HDA", "SerialNumber", "PHW-000789");
+            program.Set(@"software\valvivex\phronesis\License", "Version", "2.1");
+            program.Set(@"software\valvivex\phronesis\License", "AgreeDate", "20260301100000");
+            program.Set(@"software\valvivex\phronesis\License", "NREGLI75C43H501K", "1.0|20240101120000|3.0.0.0");
+            using (var connection = new OdbcConnection("DRIVER={DBISAM 4 ODBC Driver}"))
+            {
+                connection.Open();
+                new OdbcCommand("DROP TABLE IF EXISTS tabadm", connection).ExecuteNonQuery();
+                new OdbcCommand(File.ReadAllText(schemas + "tabadm.sql") + "INSERT INTO tabadm VALUES (1, '6f9619ff-8b86-d011-b42d-00c04fc964fc', 'GIULIA', 'NERI', 'NREGLI75C43H501K', '101', 0)," +
+                    " (2, '6f9619ff-8b86-d011-b42d-00c04fc964fb', 'PAOLA', 'GIALLI', 'GLLPLA80D44H501L', '101', 3);", connection).ExecuteNonQuery();
+            }
+        }
+
+        [Fact]
+        public void PhronesisLoginStoresAPhysiciansLicenceUnderTheFiscalCode()
+        {
+            Phronesis();
+            Assert.True(program.LiveUpdate("-l:1,PHW", "-l:1,PHW", "-l:2,PHW"));
+
+            Assert.Contains("\"ProductCustomerId\":\"phw:customers:PHW-000789\",\"ProductUserId\":\"phw:users:NREGLI75C43H501K\"", Assert.Single(Sent("licenses.txt")));
+            Assert.Equal("2.1|20260301100000|3.4.5.0", program.Get(@"software\valvivex\phronesis\License", "NREGLI75C43H501K"));
         }
     }
 }
