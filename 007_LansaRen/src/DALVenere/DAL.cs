@@ -2239,7 +2239,7 @@ namespace LansaRen.DALVenere
                             Allergia item = new Allergia();
                             item.Sostanza = new Sostanza();
                             item.Sostanza.IDs.Add(allergia);
-                            item.Tipo = TipoAllergia.Allergia;
+                            item.Tipo = TipoAllergia.AltraSostanza;
                             item.Annotazioni = Codifiche.DecodificaCategoriaAllergia(K);
                             osservazione.Dati.Add(item);
                         }

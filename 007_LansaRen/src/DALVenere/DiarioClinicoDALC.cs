@@ -108,7 +108,7 @@ namespace LansaRen.DALVenere
                         valvivex.Integra.Model.AttiClinici.PatientSummary.Allergia a = new valvivex.Integra.Model.AttiClinici.PatientSummary.Allergia();
                         a.Sostanza = new valvivex.Integra.Model.AttiClinici.PatientSummary.Sostanza();
                         a.Sostanza.IDs.Add(idAtc);
-                        a.Tipo = valvivex.Integra.Model.AttiClinici.PatientSummary.TipoAllergia.Allergia;
+                        a.Tipo = valvivex.Integra.Model.AttiClinici.PatientSummary.TipoAllergia.Farmaco;
                         a.Reazione = "Reazione avversa a principio attivo";
                         oA.Dati.Add(a);
                         ac.Add(oA);
@@ -121,7 +121,7 @@ namespace LansaRen.DALVenere
                         valvivex.Integra.Model.AttiClinici.PatientSummary.Allergia a = new valvivex.Integra.Model.AttiClinici.PatientSummary.Allergia();
                         a.Sostanza = new valvivex.Integra.Model.AttiClinici.PatientSummary.Sostanza();
                         a.Sostanza.IDs = ffar.IDs;
-                        a.Tipo = valvivex.Integra.Model.AttiClinici.PatientSummary.TipoAllergia.Allergia;
+                        a.Tipo = valvivex.Integra.Model.AttiClinici.PatientSummary.TipoAllergia.Farmaco;
                         a.Reazione = "Reazione avversa a farmaco";
                         oA.Dati.Add(a);
                         ac.Add(oA);
@@ -153,7 +153,7 @@ namespace LansaRen.DALVenere
                                 valvivex.Integra.Model.Entita.ID idSostanza = Codifiche.DecodificaSostanza(TipoSostanza, Int32.Parse(DATI_PAZ.Substring((i * 2), 2)) + 1);
                                 a.Sostanza = new valvivex.Integra.Model.AttiClinici.PatientSummary.Sostanza();
                                 a.Sostanza.IDs.Add(idSostanza);
-                                a.Tipo = valvivex.Integra.Model.AttiClinici.PatientSummary.TipoAllergia.Intolleranza;
+                                a.Tipo = valvivex.Integra.Model.AttiClinici.PatientSummary.TipoAllergia.AltraSostanza;
                                 a.Reazione = "Allergia a " + TipoSostanza;
                                 oA.Dati.Add(a);
                                 ac.Add(oA);
