@@ -111,6 +111,7 @@ namespace StudioLiveUpdate
             {
                 bgw = new BackgroundWorker();
                 bgw.WorkerReportsProgress = true;
+                bgw.WorkerSupportsCancellation = true;
                 bgw.DoWork += new DoWorkEventHandler(backWorker_DoWork);
                 bgw.ProgressChanged += new ProgressChangedEventHandler(backWorker_ProgressChanged);
                 bgw.RunWorkerAsync();
@@ -195,8 +196,7 @@ namespace StudioLiveUpdate
             }
             finally
             {
-                // Cancellation is requested only when the worker supports it; that property is
-                // never set here.
+                // Ends the splash screen's loop.
                 if (bgw != null)
                     if (bgw.WorkerSupportsCancellation)
                         bgw.CancelAsync();

@@ -1,10 +1,13 @@
 using System;
 using System.CodeDom.Compiler;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
 using Microsoft.CSharp;
 using Microsoft.Win32;
 using StudioLiveUpdate;
@@ -65,7 +68,19 @@ namespace Backend.Tests.LiveUpdate
     /// </summary>
     public class ProgramDomain : MarshalByRefObject
     {
-        public bool LiveUpdate(params string[] args) => new Function().LiveUpdate(args);
+        /// <summary>
+        /// Waits for the splash screen's worker to end, as the process would: Mono's WinForms
+        /// crashes when two threads drive it at once.
+        /// </summary>
+        public bool LiveUpdate(params string[] args)
+        {
+            var function = new Function();
+            bool result = function.LiveUpdate(args);
+            var worker = (BackgroundWorker)typeof(Function).GetField("bgw", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(function);
+            while (worker != null && worker.IsBusy)
+                Thread.Sleep(10);
+            return result;
+        }
 
         public bool CheckUpdate(string productCode)
         {
