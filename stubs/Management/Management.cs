@@ -41,8 +41,6 @@ namespace System.Management
 
         internal ManagementObjectCollection(List<ManagementBaseObject> objects) { this.objects = objects; }
 
-        public int Count => objects.Count;
-
         public IEnumerator<ManagementBaseObject> GetEnumerator() => objects.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => objects.GetEnumerator();
@@ -63,7 +61,7 @@ namespace System.Management
             {
                 case "win32_baseboard":
                     result.Add(Create(("Manufacturer", Read("/sys/class/dmi/id/board_vendor")), ("Name", Read("/sys/class/dmi/id/board_name")),
-                        ("Product", Read("/sys/class/dmi/id/board_name")), ("SerialNumber", Read("/sys/class/dmi/id/board_serial"))));
+                        ("SerialNumber", Read("/sys/class/dmi/id/board_serial"))));
                     break;
                 case "win32_diskdrive":
                     if (Directory.Exists("/sys/block"))
@@ -76,7 +74,7 @@ namespace System.Management
                 case "win32_operatingsystem":
                     var release = Read("/etc/os-release") ?? "";
                     var pretty = Regex.Match(release, "^PRETTY_NAME=\"?([^\"\\n]*)", RegexOptions.Multiline);
-                    result.Add(Create(("Caption", pretty.Success ? pretty.Groups[1].Value : null), ("Version", Environment.OSVersion.Version.ToString())));
+                    result.Add(Create(("Caption", pretty.Success ? pretty.Groups[1].Value : null)));
                     break;
             }
             return result;

@@ -3,7 +3,6 @@
 // (one JSON line a post) to tracking.log in the data folder; any other key is refused.
 using System;
 using System.IO;
-using System.Linq;
 using System.Net;
 
 namespace Services
@@ -14,10 +13,7 @@ namespace Services
         {
             if (ApiKey == "" || request.Headers["x-api-key"] != ApiKey)
                 return (403, "");
-            // Indented JSON has its line breaks only between tokens, so joining the trimmed lines
-            // keeps the same JSON on one line.
-            var line = string.Join(" ", body.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(l => l.Trim()));
-            File.AppendAllText(Path.Combine(DataFolder, "tracking.log"), line + Environment.NewLine);
+            File.AppendAllText(Path.Combine(DataFolder, "tracking.log"), Json.Serialize(Json.DeserializeObject(body)) + Environment.NewLine);
             return (200, "");
         }
     }
