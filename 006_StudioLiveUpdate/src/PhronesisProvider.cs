@@ -27,12 +27,11 @@ namespace StudioLiveUpdate
         }
 
         /// <summary>
-        /// An empty userID skips the database, leaving a user with only region and serial number
-        /// filled in.
+        /// An empty userID, or a code with no row in tabadm, gives null, as the other providers do.
         /// </summary>
         public AISUser RetreiveUser(string userID)
         {
-            AISUser user = new AISUser();
+            AISUser user = null;
             //Fetch Physician DB path
             RegistryKey hkcu_phr = Registry.CurrentUser.OpenSubKey(HKCU_PATH);
             object dbPath = hkcu_phr.GetValue("pathArchivi", string.Empty);
@@ -49,6 +48,7 @@ namespace StudioLiveUpdate
                     OdbcDataReader dr = o_cmd.ExecuteReader();
                     if (dr.Read())
                     {
+                        user = new AISUser();
                         user.Id = dr.GetInt32(dr.GetOrdinal("codice"));
                         user.UID = new Guid(dr.GetString(dr.GetOrdinal("idrowguid")));
                         user.FirstName = dr.GetString(dr.GetOrdinal("nome"));
@@ -74,7 +74,11 @@ namespace StudioLiveUpdate
                     }
                 }
             }
-            
+            if (user == null)
+            {
+                return null;
+            }
+
             user.CodeRegion = hkcu_phr.GetValue("Regione", string.Empty).ToString();
 
             user.License = new UserLicense();

@@ -20,7 +20,6 @@ namespace System.Data.OleDb
         internal SqliteConnection sqlite;
         HashSet<string> colonne;
 
-        public OleDbConnection() { }
         public OleDbConnection(string connectionString) { ConnectionString = connectionString; }
 
         public string ConnectionString { get; set; }
@@ -164,8 +163,6 @@ namespace System.Data.OleDb
 
     internal class OleDbCommand : IDbCommand
     {
-        public OleDbCommand() : this(null, null) { }
-        public OleDbCommand(string commandText) : this(commandText, null) { }
         public OleDbCommand(string commandText, OleDbConnection connection)
         {
             CommandText = commandText;

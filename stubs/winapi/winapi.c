@@ -1,10 +1,10 @@
 /*
  * Stand-in for the Windows API entry points the back end calls through DllImport (wininet
- * InternetGetConnectedState; kernel32 GetPrivateProfileString, WritePrivateProfileString,
- * FindFirstFile, FindNextFile, FindClose). Built by the build with gcc as libwinapi.so and
- * mapped with Mono <dllmap> entries in the using assembly's .config. It does the real thing on
- * Linux: connected when a non-loopback interface is up; INI files read and written; the named
- * pipes \\.\pipe\* listed from Mono's pipe sockets (CoreFxPipe_<name> in the temp folder).
+ * InternetGetConnectedState; kernel32 GetPrivateProfileString, FindFirstFile, FindNextFile,
+ * FindClose). Built by the build with gcc as libwinapi.so and mapped with Mono <dllmap> entries
+ * in the using assembly's .config. It does the real thing on Linux: connected when a
+ * non-loopback interface is up; INI files read; the named pipes \\.\pipe\* listed from Mono's
+ * pipe sockets (CoreFxPipe_<name> in the temp folder).
  */
 #include <ctype.h>
 #include <dirent.h>
@@ -80,53 +80,6 @@ int GetPrivateProfileString(const char *section, const char *key, const char *de
         snprintf(value, sizeof value, "%s", def ? def : "");
     snprintf(ret, (size_t)size, "%s", value);
     return (int)strlen(ret);
-}
-
-/* kernel32: sets key in section, adding the section or the key when missing. */
-int64_t WritePrivateProfileString(const char *section, const char *key, const char *val, const char *path)
-{
-    char line[4096], copy[4096], *s, *eq;
-    int in_section = 0, section_seen = 0, written = 0;
-    size_t len = 0, cap = 1 << 16;
-    char *out = malloc(cap);
-    FILE *f;
-    if (!out || !section || !key || !path) { free(out); return 0; }
-    out[0] = 0;
-#define APPEND(...) do { int n = snprintf(NULL, 0, __VA_ARGS__); \
-        while (len + n + 1 > cap) out = realloc(out, cap *= 2); \
-        len += sprintf(out + len, __VA_ARGS__); } while (0)
-    if ((f = fopen(path, "r"))) {
-        while (fgets(line, sizeof line, f)) {
-            snprintf(copy, sizeof copy, "%s", line);
-            s = trim(copy);
-            if (*s == '[') {
-                char *end = strchr(s, ']');
-                if (in_section && !written && val) { APPEND("%s=%s\n", key, val); written = 1; }
-                if (end) *end = 0;
-                in_section = strcasecmp(trim(s + 1), section) == 0;
-                section_seen |= in_section;
-            } else if (in_section && (eq = strchr(s, '='))) {
-                *eq = 0;
-                if (strcasecmp(trim(s), key) == 0) {
-                    if (!written && val) APPEND("%s=%s\n", key, val);
-                    written = 1;
-                    continue;
-                }
-            }
-            APPEND("%s%s", line, line[0] && line[strlen(line) - 1] != '\n' ? "\n" : "");
-        }
-        fclose(f);
-    }
-    if (!written && val) {
-        if (!section_seen) APPEND("[%s]\n", section);
-        APPEND("%s=%s\n", key, val);
-    }
-#undef APPEND
-    if (!(f = fopen(path, "w"))) { free(out); return 0; }
-    fputs(out, f);
-    fclose(f);
-    free(out);
-    return 1;
 }
 
 /* kernel32 WIN32_FIND_DATA with single-byte characters, as Mono marshals CharSet.Auto here. */

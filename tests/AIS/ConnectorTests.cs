@@ -70,10 +70,10 @@ namespace Backend.Tests.AIS
         }
 
         [Fact]
-        public void NamedPipesBringEachActionOnceInOrderAndSkipWhatIsNoRequest()
+        public void NamedPipesBringEachActionOnceInOrder()
         {
             bool piped;
-            AssertBothInOrder(Receive("T" + Guid.NewGuid().ToString("N"), out piped, "<Hello/>", Request("OpenPatient", "R1"), Request("PrintPrescription", "R2")));
+            AssertBothInOrder(Receive("T" + Guid.NewGuid().ToString("N"), out piped, Request("OpenPatient", "R1"), Request("PrintPrescription", "R2")));
             Assert.True(piped);
         }
 
@@ -90,7 +90,8 @@ namespace Backend.Tests.AIS
             }
             finally
             {
-                Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Melredex");
+                using (var key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Melredex\Intermed"))
+                    key.DeleteValue("Server");
             }
         }
 

@@ -1,8 +1,5 @@
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using Microsoft.Win32;
 using valvivex.it.AIS.Connector.Common;
@@ -24,7 +21,7 @@ namespace Backend.Tests.AIS
         const string FiscalCode = "RSSMRA60A01H501U";
         static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
         readonly string folder = Path.Combine(Path.GetTempPath(), "igea" + Guid.NewGuid().ToString("N"));
-        readonly Process service;
+        readonly ServicesStandIn service;
         readonly GatewayServices gateway = new GatewayServices();
 
         public IgeaTests()
@@ -32,24 +29,16 @@ namespace Backend.Tests.AIS
             Directory.CreateDirectory(folder);
             using (var key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Melredex\Profim2000"))
                 key.SetValue("Path Archivi Base", folder);
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            service = Process.Start(new ProcessStartInfo("mono", "Services.exe " + port + " " + Path.Combine(folder, "service"))
-            {
-                WorkingDirectory = Bin, UseShellExecute = false, RedirectStandardOutput = true
-            });
-            service.StandardOutput.ReadLine();
-            Context.Services["PersonnelService"] = "http://127.0.0.1:" + port + "/PersonnelService";
+            service = new ServicesStandIn(Path.Combine(folder, "service"));
+            Context.Services["PersonnelService"] = "http://127.0.0.1:" + service.Port + "/PersonnelService";
         }
 
         public void Dispose()
         {
             Context.Services.Remove("PersonnelService");
-            service.Kill();
-            service.WaitForExit();
-            Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Melredex\Profim2000");
+            service.Dispose();
+            using (var key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Melredex\Profim2000"))
+                key.DeleteValue("Path Archivi Base");
             Directory.Delete(folder, true);
         }
 

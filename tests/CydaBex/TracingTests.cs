@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Resources;
@@ -33,7 +32,7 @@ namespace Backend.Tests.CydaBex
         readonly string dir = Path.Combine(Path.GetTempPath(), "cydabex-" + Guid.NewGuid().ToString("N"));
         readonly ResourceManager resources = new ResourceManager("CydaBex.Properties.Resources", typeof(Tracing).Assembly);
         AppDomain domain;
-        Process service;
+        ServicesStandIn service;
 
         string Queue => Path.Combine(dir, "VALVIVEX", "CydaBex", "Trace.log");
 
@@ -45,7 +44,7 @@ namespace Backend.Tests.CydaBex
 
         public void Dispose()
         {
-            StopService();
+            service?.Dispose();
             AppDomain.Unload(domain);
             Directory.Delete(dir, true);
         }
@@ -60,19 +59,7 @@ namespace Backend.Tests.CydaBex
 
         void StartService(string address, string apiKey)
         {
-            var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../stubs/Services/bin/Debug/Services.exe");
-            var arguments = $"\"{exe}\" {new Uri(resources.GetString(address)).Port} \"{dir}\" {resources.GetString(apiKey)}";
-            service = Process.Start(new ProcessStartInfo("mono", arguments) { UseShellExecute = false, RedirectStandardOutput = true });
-            service.StandardOutput.ReadLine();
-        }
-
-        void StopService()
-        {
-            if (service != null && !service.HasExited)
-            {
-                service.Kill();
-                service.WaitForExit();
-            }
+            service = new ServicesStandIn(dir, new Uri(resources.GetString(address)).Port, resources.GetString(apiKey));
         }
 
         /// <summary>

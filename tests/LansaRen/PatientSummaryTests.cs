@@ -11,10 +11,9 @@ namespace Backend.Tests.LansaRen
     {
         public PatientSummaryTests()
         {
-            Sql(app, "Data3", "INSERT INTO UTENTE VALUES (1,0,0,'','ROSSI MARIO','RSSMRA60A01H501U',16,'101','123456','','','')");
+            Doctor();
+            Patient();
             Sql(medico, "Venere", "INSERT INTO Regioni VALUES ('160','X'); " +
-                "INSERT INTO ARCHIVIO VALUES (10,'VERDI','ANNA','F','1980-05-04','2001-02-03','','ASL BARI',0,'VIA ROMA 1','BARI','BA','70100'); " +
-                "INSERT INTO INF_GEN VALUES (10,'VRDNNA80E44A662Z','BARI',NULL,'','','','','2','3','12'); " +
                 "INSERT INTO ARCHIVIO VALUES (20,'NERI','LUCA','M','1990-01-01','2010-01-01','','ASL BARI',0,'VIA PO 2','BARI','BA','70100'); " +
                 "INSERT INTO INF_GEN VALUES (20,'NRELCU90A01A662X','BARI',NULL,'','','','','','','')");
         }

@@ -33,6 +33,20 @@ namespace Backend.Tests.LansaRen
             Sql(medico, "Venere", File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "db", "Venere.sql")));
         }
 
+        /// <summary>Doctor 1, of region 16 and ASL 101.</summary>
+        protected void Doctor()
+        {
+            Sql(app, "Data3", "INSERT INTO UTENTE VALUES (1,0,0,'','ROSSI MARIO','RSSMRA60A01H501U',16,'101','123456','','','')");
+        }
+
+        /// <summary>Patient 10 of doctor 1, of Bari.</summary>
+        protected void Patient()
+        {
+            Sql(medico, "Venere", "INSERT INTO ARCHIVIO VALUES (10,'VERDI','ANNA','F','1980-05-04 00:00:00','2001-02-03 00:00:00','','ASL BARI',0,'VIA ROMA 1','BARI','BA','70100'); " +
+                                  "INSERT INTO INF_GEN VALUES (10,'VRDNNA80E44A662Z','BARI',NULL,'','080555','','','2','3','12'); " +
+                                  "INSERT INTO PAZIENTI VALUES (10,0,'VIA ROMA','1','BA','BARI','70100')");
+        }
+
         public void Dispose()
         {
             Directory.Delete(root, true);

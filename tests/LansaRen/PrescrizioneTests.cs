@@ -15,7 +15,7 @@ namespace Backend.Tests.LansaRen
     {
         public PrescrizioneTests()
         {
-            Sql(app, "Data3", "INSERT INTO UTENTE (Id_Medico, Id_TipoMedico, CognomeNome, CodiceFiscale, Id_SSNRegione, NumeroASL) VALUES (1,0,'ROSSI MARIO','RSSMRA60A01H501U',16,'101')");
+            Doctor();
         }
 
         void Prescrizione(int id, int evento, int tipoEvento, int esenzione, string note)

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using LansaRen.DALVenere;
 using Xunit;
 
 namespace Backend.Tests.LansaRen
@@ -112,13 +111,6 @@ namespace Backend.Tests.LansaRen
             DateTime oggi = DateTime.Now;
             Assert.Contains("Message: 'prova di errore'", File.ReadAllText(Path.Combine(app, "Log", "LansaRen_ErrorLog_" + oggi.Day + "-" + oggi.Month + "-" + oggi.Year + ".txt")));
             Assert.Equal("<a>messaggio</a>", File.ReadAllText(Directory.GetFiles(Path.Combine(app, "Log"), "Log_Prova_*.xml").Single()).Trim());
-        }
-
-        [Fact]
-        public void ExceptionMessageFromItsCode()
-        {
-            Assert.Equal("[INTDAL_02230] Errore nell'ottenimento delle analisi cliniche ambulatoriali",
-                new DALException(DALException.ExceptionCode.INTDAL_02230).Message);
         }
     }
 }

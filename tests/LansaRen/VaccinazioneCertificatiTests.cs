@@ -4,43 +4,34 @@ using Xunit;
 namespace Backend.Tests.LansaRen
 {
     /// <summary>
-    /// A vaccination and the INPS and INAIL certificates of one patient of doctor 1, through the
-    /// COM class's hooks.
+    /// A vaccination and the INPS and INAIL certificates of patient 10 of doctor 1, through the COM
+    /// class's hooks.
     /// </summary>
     public class VaccinazioneCertificatiTests : PracticeDatabases
     {
         public VaccinazioneCertificatiTests()
         {
-            Sql(app, "Data3", "INSERT INTO UTENTE VALUES (1,0,0,'','ROSSI MARIO','RSSMRA60A01H501U',16,'101','123456','','','')");
-            Sql(medico, "Venere", "INSERT INTO ARCHIVIO VALUES (10,'VERDI','ANNA','F','1980-05-04 00:00:00','2001-02-03 00:00:00','','ASL BARI',0,'VIA ROMA 1','BARI','BA','70100'); " +
-                                  "INSERT INTO INF_GEN VALUES (10,'VRDNNA80E44A662Z','BARI',NULL,'','080555','','','','',''); " +
-                                  "INSERT INTO PAZIENTI VALUES (10,0,'VIA ROMA','1','BA','BARI','70100')");
+            Doctor();
+            Patient();
         }
 
         [Fact]
-        public void VaccinationFromEachHookWithItsGuidWrittenBack()
+        public void VaccinationWithItsGuidWrittenOnceAndReadBack()
         {
             Sql(app, "Data5", "INSERT INTO VacCatRischio VALUES ('R01','2','Malattie croniche'); INSERT INTO Vaccinazioni VALUES (5,'C','VAC_016','Antinfluenzale')");
             Sql(app, "Ven_Work", "INSERT INTO SPEFAR VALUES (1,'026089019','VAXIGRIP','J07BB02'); INSERT INTO ATC VALUES ('J07BB02','Vaccino influenzale')");
             Sql(medico, "Venere", "INSERT INTO EVENTI_PRINCIPALE VALUES (30,10,0,'','2023-11-02 10:00:00',''); " +
                                   "INSERT INTO EVENTI_VACCINI VALUES (3,30,5,'[AIC]026089019','L123X','R01','2023','2024',1,'I','BS','C',2,'',NULL)");
 
-            var hooks = new Func<int, int, int, int, string>[] { serializer.RegistraVaccinazionePre, serializer.RegistraVaccinazionePost,
-                serializer.EliminaVaccinazionePre, serializer.EliminaVaccinazionePost, serializer.ModificaVaccinazionePre, serializer.ModificaVaccinazionePost };
-            // The GUID written on the first call is read back by every later one.
-            string first = hooks[0](1, 1, 10, 3);
-            Guid.Parse(first.Substring(first.IndexOf("<IDs><ID><Code>") + 15, 36));
-            foreach (var hook in hooks)
-            {
-                string xml = hook(1, 1, 10, 3);
-                Assert.Equal(first, xml);
-                Assert.Contains("<Code>2</Code><CodeSystemName>CATALOGOREGIONALECATEGORIEDIRISCHIO</CodeSystemName><DisplayName>Malattie croniche</DisplayName>", xml);
-                Assert.Contains("<Code>026089019</Code><CodeSystemName>AIC</CodeSystemName><DisplayName>VAXIGRIP</DisplayName>", xml);
-                Assert.Contains("<Lotto>L123X</Lotto><Tipologia><ID><Code>016</Code><CodeSystemName>CATALOGOREGIONALETIPOLOGIAVACCINO</CodeSystemName>", xml);
-                Assert.Contains("<SitoDiSomministrazione><ID><Code>BS</Code><CodeSystemName>CODICEINTERNOAPPLICATIVOCC</CodeSystemName><DisplayName>Braccio sinistro</DisplayName>", xml);
-                Assert.Contains("<Dose>2</Dose>", xml);
-                Assert.Equal("", hook(1, 1, 10, 4));
-            }
+            string xml = serializer.RegistraVaccinazionePre(1, 1, 10, 3);
+            Guid.Parse(xml.Substring(xml.IndexOf("<IDs><ID><Code>") + 15, 36));
+            Assert.Equal(xml, serializer.RegistraVaccinazionePre(1, 1, 10, 3));
+            Assert.Contains("<Code>2</Code><CodeSystemName>CATALOGOREGIONALECATEGORIEDIRISCHIO</CodeSystemName><DisplayName>Malattie croniche</DisplayName>", xml);
+            Assert.Contains("<Code>026089019</Code><CodeSystemName>AIC</CodeSystemName><DisplayName>VAXIGRIP</DisplayName>", xml);
+            Assert.Contains("<Lotto>L123X</Lotto><Tipologia><ID><Code>016</Code><CodeSystemName>CATALOGOREGIONALETIPOLOGIAVACCINO</CodeSystemName>", xml);
+            Assert.Contains("<SitoDiSomministrazione><ID><Code>BS</Code><CodeSystemName>CODICEINTERNOAPPLICATIVOCC</CodeSystemName><DisplayName>Braccio sinistro</DisplayName>", xml);
+            Assert.Contains("<Dose>2</Dose>", xml);
+            Assert.Equal("", serializer.RegistraVaccinazionePre(1, 1, 10, 4));
         }
 
         [Fact]

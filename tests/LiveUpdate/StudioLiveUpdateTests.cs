@@ -1,11 +1,8 @@
 using System;
 using System.CodeDom.Compiler;
 using System.ComponentModel;
-using System.Diagnostics;
 using System.Globalization;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using Microsoft.CSharp;
@@ -24,22 +21,15 @@ namespace Backend.Tests.LiveUpdate
     {
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "liveupdate-" + Guid.NewGuid().ToString("N"));
         public readonly ProgramDomain Program;
-        private readonly Process service;
+        private readonly ServicesStandIn service;
         private readonly AppDomain domain;
 
         public LiveUpdateService()
         {
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
+            service = new ServicesStandIn(Folder);
             string root = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../");
-            service = Process.Start(new ProcessStartInfo("mono", $"\"{root}stubs/Services/bin/Debug/Services.exe\" {port} \"{Folder}\"")
-                { UseShellExecute = false, RedirectStandardOutput = true });
-            service.StandardOutput.ReadLine();
-
             string config = Path.Combine(Folder, "StudioLiveUpdate.exe.config");
-            File.WriteAllText(config, File.ReadAllText(root + "006_StudioLiveUpdate/bin/Debug/StudioLiveUpdate.exe.config").Replace("127.0.0.1:8731", "127.0.0.1:" + port));
+            File.WriteAllText(config, File.ReadAllText(root + "006_StudioLiveUpdate/bin/Debug/StudioLiveUpdate.exe.config").Replace("127.0.0.1:8731", "127.0.0.1:" + service.Port));
             domain = AppDomain.CreateDomain("StudioLiveUpdate", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
             Program = (ProgramDomain)domain.CreateInstanceAndUnwrap(typeof(ProgramDomain).Assembly.FullName, typeof(ProgramDomain).FullName);
 
@@ -57,7 +47,7 @@ namespace Backend.Tests.LiveUpdate
         {
             // The domain is not unloaded: Mono 6.8 keeps the delegates it marshalled (the splash's
             // WinForms) and later aborts the process when another domain starts WinForms.
-            service.Kill();
+            service.Dispose();
             Directory.Delete(Folder, true);
         }
     }
@@ -96,12 +86,12 @@ namespace Backend.Tests.LiveUpdate
                 rk.SetValue(name, value);
         }
 
-        public void Delete(string key, string name = null)
+        public void Delete(string key, string name = null, bool currentUser = false)
         {
             if (name == null)
                 Registry.LocalMachine.DeleteSubKeyTree(key, false);
             else
-                using (RegistryKey rk = Registry.LocalMachine.CreateSubKey(key))
+                using (RegistryKey rk = (currentUser ? Registry.CurrentUser : Registry.LocalMachine).CreateSubKey(key))
                     rk.DeleteValue(name, false);
         }
     }

@@ -12,8 +12,9 @@ namespace Backend.Tests.LiveUpdate
     /// schemas in the service's folder, which the registry points at (in the same AppDomain as the
     /// other jobs: Mono's WinForms starts once per process).
     /// </summary>
-    public partial class StudioLiveUpdateTests
+    public partial class StudioLiveUpdateTests : IDisposable
     {
+        private bool phronesis;
         private readonly string schemas = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../006_StudioLiveUpdate/db/");
 
         private void Database(string folder, string db, string rows)
@@ -32,7 +33,7 @@ namespace Backend.Tests.LiveUpdate
             Database(service.Folder, "PROFB000", "INSERT INTO UTENTI VALUES (1, 0, '6f9619ff-8b86-d011-b42d-00c04fc964ff', 'PROF01', '0', 'MARIO', 'ROSSI', 'RSSMRA60A01H501U', '12', NULL, '058091');" +
                 "INSERT INTO UTENTI VALUES (2, 0, '6f9619ff-8b86-d011-b42d-00c04fc964fe', 'PROFI02', '0', 'ANNA', 'BIANCHI', 'BNCNNA70A41H501X', '12', NULL, NULL);" +
                 "INSERT INTO SETTINGS VALUES ('PROF01.0', 'Licensing', 'LicenseVersion', '1.0'), ('PROF01.0', 'Licensing', 'LicenseProductVersion', '3.0.0.200101');");
-            Database(service.Folder, "MelredexReg", "INSERT INTO FIMEREGAPP VALUES ('G', 'SNG-000123', '1', 'TEMP', 'TEMP');");
+            Database(service.Folder, "MelredexReg", "INSERT INTO FIMEREGAPP VALUES ('G', 'SNG-000123', NULL, NULL, NULL);");
             Database(service.Folder, "FIMP0001", "INSERT INTO ASLREGION VALUES ('058091', '120101');");
         }
 
@@ -101,6 +102,7 @@ namespace Backend.Tests.LiveUpdate
         /// </summary>
         private void Phronesis()
         {
+            phronesis = true;
             Forget();
             File.Copy(Path.Combine(service.Folder, "Profim2000.exe"), Path.Combine(service.Folder, "phw.exe"), true);
             foreach (string name in new[] { "path", "pathArchivi" })
@@ -119,11 +121,30 @@ namespace Backend.Tests.LiveUpdate
             }
         }
 
+        /// <summary>
+        /// Removes what Phronesis() added: tabadm and the registry values.
+        /// </summary>
+        public void Dispose()
+        {
+            if (!phronesis)
+                return;
+            using (var connection = new OdbcConnection("DRIVER={DBISAM 4 ODBC Driver}"))
+            {
+                connection.Open();
+                new OdbcCommand("DROP TABLE tabadm", connection).ExecuteNonQuery();
+            }
+            foreach (string name in new[] { "path", "pathArchivi", "Regione" })
+                program.Delete(@"software\cgmitalia\phronesis", name, true);
+            program.Delete(@"software\valvivex\phronesis\HDA", "SerialNumber");
+            foreach (string name in new[] { "Version", "AgreeDate", "NREGLI75C43H501K" })
+                program.Delete(@"software\valvivex\phronesis\License", name);
+        }
+
         [Fact]
         public void PhronesisLoginStoresAPhysiciansLicenceUnderTheFiscalCode()
         {
             Phronesis();
-            Assert.True(program.LiveUpdate("-l:1,PHW", "-l:1,PHW", "-l:2,PHW"));
+            Assert.True(program.LiveUpdate("-l:1,PHW", "-l:1,PHW", "-l:2,PHW", "-l:99,PHW"));
 
             Assert.Contains("\"ProductCustomerId\":\"phw:customers:PHW-000789\",\"ProductUserId\":\"phw:users:NREGLI75C43H501K\"", Assert.Single(Sent("licenses.txt")));
             Assert.Equal("2.1|20260301100000|3.4.5.0", program.Get(@"software\valvivex\phronesis\License", "NREGLI75C43H501K"));

@@ -83,7 +83,7 @@ namespace valvivex.it.AIS.Connector.IPC.FileSystem
                 {
                     Directory.CreateDirectory(folder);
                 }
-                sw = new StreamWriter(Path.Combine(folder, string.Format("{0}_{1}.msg", DateTime.Now.ToString("yyyy_MM_ddTHH_mm_ss_fffffffZ", System.Globalization.CultureInfo.InvariantCulture), Title)), true);
+                sw = new StreamWriter(Path.Combine(folder, string.Format("{0}_{1}.msg", DateTime.Now.ToString("yyyy_MM_ddTHH_mm_ss_fffZ", System.Globalization.CultureInfo.InvariantCulture), Title)), true);
                 sw.WriteLine(message);
                 sw.Flush();
                 if (sw != null)

@@ -242,11 +242,10 @@ namespace valvivex.it.AIS.Connector.IPC.NamedPipe
         /// </summary>
         private void StartSync(string pipeName)
         {
-            Log.Information("StartSync", "NamedPipeProcessComunication.StartSync");
-            while (awake)
+            try
             {
-                // un messaggio che non è una AISrequest viene registrato nel log e l'ascolto continua
-                try
+                Log.Information("StartSync", "NamedPipeProcessComunication.StartSync");
+                while (awake)
                 {
                     string messageReceived = NamedPipe.Listen(pipeName);
                     if (!string.IsNullOrEmpty(messageReceived) && messageReceived != this._stopListenMessage)
@@ -265,10 +264,10 @@ namespace valvivex.it.AIS.Connector.IPC.NamedPipe
                         break;
                     }
                 }
-                catch (Exception ex)
-                {
-                    Log.Error(ex, "NamedPipeProcessComunication.StartSync");
-                }
+            }
+            catch (Exception ex)
+            {
+                Log.Error(ex, "NamedPipeProcessComunication.StartSync");
             }
         }
 
