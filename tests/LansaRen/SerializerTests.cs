@@ -26,9 +26,8 @@ namespace Backend.Tests.LansaRen
         [Fact]
         public void PatientWithExemption()
         {
-            Sql(medico, "Venere", "INSERT INTO ARCHIVIO VALUES (10,'VERDI','ANNA','F','1980-05-04 00:00:00','2001-02-03 00:00:00','','ASL BARI',0,'VIA ROMA 1','BARI','BA','70100'); " +
-                                  "INSERT INTO INF_GEN VALUES (10,'VRDNNA80E44A662Z','BARI',NULL,'','080555','','','','',''); " +
-                                  "INSERT INTO CRONPAT VALUES (10,48,'2020-01-01 00:00:00','2030-12-31 00:00:00','REGIONE')");
+            Patient();
+            Sql(medico, "Venere", "INSERT INTO CRONPAT VALUES (10,48,'2020-01-01 00:00:00','2030-12-31 00:00:00','REGIONE')");
             Sql(app, "Ven_Work", "INSERT INTO ESENTI_NEW VALUES (48,'048.250','-16-','Diabete mellito'); INSERT INTO ICD9 VALUES ('250','Diabete mellito')");
 
             string xml = serializer.GetPaziente(10);
