@@ -27,11 +27,12 @@ namespace StudioLiveUpdate
         }
 
         /// <summary>
-        /// An empty userID, or a code with no row in tabadm, gives null, as the other providers do.
+        /// An empty userID skips the database, leaving a user with only region and serial number
+        /// filled in. A code with no row in tabadm gives null.
         /// </summary>
         public AISUser RetreiveUser(string userID)
         {
-            AISUser user = null;
+            AISUser user = new AISUser();
             //Fetch Physician DB path
             RegistryKey hkcu_phr = Registry.CurrentUser.OpenSubKey(HKCU_PATH);
             object dbPath = hkcu_phr.GetValue("pathArchivi", string.Empty);
@@ -48,7 +49,6 @@ namespace StudioLiveUpdate
                     OdbcDataReader dr = o_cmd.ExecuteReader();
                     if (dr.Read())
                     {
-                        user = new AISUser();
                         user.Id = dr.GetInt32(dr.GetOrdinal("codice"));
                         user.UID = new Guid(dr.GetString(dr.GetOrdinal("idrowguid")));
                         user.FirstName = dr.GetString(dr.GetOrdinal("nome"));
@@ -72,13 +72,13 @@ namespace StudioLiveUpdate
                                 break;
                         }
                     }
+                    else
+                    {
+                        return null;
+                    }
                 }
             }
-            if (user == null)
-            {
-                return null;
-            }
-
+            
             user.CodeRegion = hkcu_phr.GetValue("Regione", string.Empty).ToString();
 
             user.License = new UserLicense();

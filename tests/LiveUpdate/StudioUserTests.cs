@@ -1,6 +1,7 @@
 using System;
 using System.Data.Odbc;
 using System.IO;
+using System.Linq;
 using Backend.Tests.LansaRen;
 using Mono.Data.Sqlite;
 using Xunit;
@@ -89,12 +90,14 @@ namespace Backend.Tests.LiveUpdate
             Phronesis();
             Assert.True(program.LiveUpdate("-c:PRO,CODICE_UTENTE=PROF01,BDPF=2026.1.1"));
             Assert.True(program.LiveUpdate("-c:PHW,CODICE_UTENTE=1,BDPF=2026.1.1"));
+            Assert.True(program.LiveUpdate("-c:PHW,CODICE_UTENTE=,BDPF=2026.1.1"));
 
             string[] checks = Sent("checks.txt");
-            Assert.Equal(2, checks.Length);
+            Assert.Equal(3, checks.Length);
             Assert.Contains("\"ProductCode\":\"PROFIM_BDPF\",\"ProductVersion\":\"2026.1.1\"", checks[0]);
             Assert.Contains("\"ProductCode\":\"PHRONESIS_BDPF\",\"ProductVersion\":\"2026.1.1\"", checks[1]);
-            Assert.All(checks, check => Assert.Contains("\"Parameters\":[{\"Name\":\"Regione\",\"Value\":\"120\"},{\"Name\":\"ASL\",\"Value\":\"101\"}]", check));
+            Assert.All(checks.Take(2), check => Assert.Contains("\"Parameters\":[{\"Name\":\"Regione\",\"Value\":\"120\"},{\"Name\":\"ASL\",\"Value\":\"101\"}]", check));
+            Assert.Contains("\"Parameters\":[{\"Name\":\"Regione\",\"Value\":\"120\"}]}", checks[2]);
         }
 
         /// <summary>
