@@ -35,7 +35,7 @@ namespace System.Management
         public ManagementException(string message) : base(message) { }
     }
 
-    public class ManagementObjectCollection : IEnumerable
+    public class ManagementObjectCollection : IEnumerable, IDisposable
     {
         private readonly List<ManagementBaseObject> objects;
 
@@ -44,6 +44,8 @@ namespace System.Management
         public IEnumerator<ManagementBaseObject> GetEnumerator() => objects.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => objects.GetEnumerator();
+
+        public void Dispose() { }
     }
 
     public class ManagementClass : ManagementObject
@@ -95,7 +97,7 @@ namespace System.Management
     }
 
     /// <summary>Answers "SELECT ... FROM &lt;class&gt;" with the instances of that class.</summary>
-    public class ManagementObjectSearcher
+    public class ManagementObjectSearcher : IDisposable
     {
         private readonly string query;
 
@@ -106,5 +108,7 @@ namespace System.Management
             var from = Regex.Match(query, @"\bFROM\s+(\w+)", RegexOptions.IgnoreCase);
             return new ManagementObjectCollection(from.Success ? ManagementClass.Instances(from.Groups[1].Value) : new List<ManagementBaseObject>());
         }
+
+        public void Dispose() { }
     }
 }

@@ -22,7 +22,6 @@ namespace Backend.Tests.LiveUpdate
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "liveupdate-" + Guid.NewGuid().ToString("N"));
         public readonly ProgramDomain Program;
         private readonly ServicesStandIn service;
-        private readonly AppDomain domain;
 
         public LiveUpdateService()
         {
@@ -30,8 +29,7 @@ namespace Backend.Tests.LiveUpdate
             string root = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../");
             string config = Path.Combine(Folder, "StudioLiveUpdate.exe.config");
             File.WriteAllText(config, File.ReadAllText(root + "006_StudioLiveUpdate/bin/Debug/StudioLiveUpdate.exe.config").Replace("127.0.0.1:8731", "127.0.0.1:" + service.Port));
-            domain = AppDomain.CreateDomain("StudioLiveUpdate", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
-            Program = (ProgramDomain)domain.CreateInstanceAndUnwrap(typeof(ProgramDomain).Assembly.FullName, typeof(ProgramDomain).FullName);
+            Program = Start(config);
 
             foreach (string product in new[] { "Infantia", "Profim2000" })
             {
@@ -39,6 +37,15 @@ namespace Backend.Tests.LiveUpdate
                     "[assembly: System.Reflection.AssemblyFileVersion(\"3.4.5.0\")] class P { static void Main() { } }");
                 Program.Set(@"SOFTWARE\Melredex\" + product, "Path Applicativo", Folder);
             }
+        }
+
+        /// <summary>
+        /// The program in an AppDomain of its own with the given configuration file.
+        /// </summary>
+        public ProgramDomain Start(string config)
+        {
+            AppDomain domain = AppDomain.CreateDomain("StudioLiveUpdate", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
+            return (ProgramDomain)domain.CreateInstanceAndUnwrap(typeof(ProgramDomain).Assembly.FullName, typeof(ProgramDomain).FullName);
         }
 
         public void Catalogue(params string[] lines) => File.WriteAllLines(Path.Combine(Folder, "catalogue.txt"), lines);
@@ -136,6 +143,20 @@ namespace Backend.Tests.LiveUpdate
             File.SetLastWriteTime(exe, new DateTime(2024, 3, 15));
             Assert.False(program.CheckUpdate("PRO"));
             Assert.Equal(deviceId, program.Get(@"SOFTWARE\VALVIVEX", "DeviceID"));
+        }
+
+        [Fact]
+        public void ACheckIsAnsweredWhenTheLogCannotBeOpened()
+        {
+            // The log's path, the setting named as its listener, is in a folder that does not exist.
+            string config = Path.Combine(service.Folder, "StudioLiveUpdate.exe.config");
+            string missingLog = Path.Combine(service.Folder, "StudioLiveUpdate.missinglog.config");
+            File.WriteAllText(missingLog, File.ReadAllText(config).Replace("<appSettings>",
+                "<appSettings><add key=\"LiveUpdatesLog\" value=\"" + Path.Combine(service.Folder, "missing", "StudioLiveUpdate.log") + "\" />"));
+            service.Catalogue("PROFIM 3.4.0.240315 http://127.0.0.1/Profim.exe");
+            File.SetLastWriteTime(Path.Combine(service.Folder, "Profim2000.exe"), new DateTime(2024, 3, 14));
+
+            Assert.True(service.Start(missingLog).CheckUpdate("PRO"));
         }
 
         [Fact]

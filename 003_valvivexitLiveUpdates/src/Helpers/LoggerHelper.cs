@@ -11,8 +11,9 @@ namespace valvivex.it.LiveUpdates.Helpers
     {
         /// <summary>
         /// Runs once on first use: each TextWriterTraceListener whose name is an appSettings key is
-        /// redirected to that path, environment variables expanded, opened for appending. Listeners
-        /// of derived types are skipped because the type match is exact.
+        /// redirected to that path, environment variables expanded, opened for appending; a path that
+        /// cannot be opened leaves the listener as configured. Listeners of derived types are skipped
+        /// because the type match is exact.
         /// </summary>
         static LoggerHelper()
         {
@@ -23,7 +24,13 @@ namespace valvivex.it.LiveUpdates.Helpers
                     string path = ConfigurationManager.AppSettings[((TextWriterTraceListener)item).Name];
                     if (!string.IsNullOrEmpty(path))
                     {
-                        ((TextWriterTraceListener)item).Writer = new StreamWriter(Environment.ExpandEnvironmentVariables(path), true);
+                        try
+                        {
+                            ((TextWriterTraceListener)item).Writer = new StreamWriter(Environment.ExpandEnvironmentVariables(path), true);
+                        }
+                        catch (Exception)
+                        {
+                        }
 
                     }
                         

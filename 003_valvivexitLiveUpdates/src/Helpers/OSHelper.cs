@@ -62,13 +62,15 @@ namespace valvivex.it.LiveUpdates.Helpers
             string OSName = "";
             try
             {
-                System.Management.ManagementObjectSearcher searcher = new System.Management.ManagementObjectSearcher("SELECT Caption FROM Win32_OperatingSystem");
-
-                foreach (System.Management.ManagementObject x in searcher.Get())
+                using (System.Management.ManagementObjectSearcher searcher = new System.Management.ManagementObjectSearcher("SELECT Caption FROM Win32_OperatingSystem"))
+                using (System.Management.ManagementObjectCollection results = searcher.Get())
                 {
-                    OSName = x["Caption"].ToString();
-                    OSName = OSName.Trim();
-                    break;
+                    foreach (System.Management.ManagementObject x in results)
+                    {
+                        OSName = x["Caption"].ToString();
+                        OSName = OSName.Trim();
+                        break;
+                    }
                 }
             }
             catch
