@@ -84,8 +84,7 @@ namespace CydaBex
                     TraceQueue.Add(eventData);
                 }
 
-                // Saved before sending so the event survives a restart if the post fails; the save
-                // itself runs outside the lock.
+                // Saved before sending so the event survives a restart if the post fails.
                 SaveTraceQueue();
 
                 if (TraceQueue.Count() >= TraceMessageMaxSize)
@@ -199,7 +198,9 @@ namespace CydaBex
             {
                 Log.Current.Debug("Salvataggio Trace.Log");
 
-                // Overwrites the whole file with the current queue each time.
+                // Overwrites the whole file with the current queue each time, under the queue's
+                // lock so the queue is not changed nor the file written by another save meanwhile.
+                lock (TraceQueue)
                 using (var file = new StreamWriter(TraceQueueFullPath))
                 using (JsonTextWriter writer = new JsonTextWriter(file))
                 {
@@ -291,9 +292,9 @@ namespace CydaBex
 
             using (SHA256 sha256Hash = SHA256.Create())
             {
-                // ASCII encoding turns non-ASCII characters into '?', so uids differing only there
-                // hash the same.
-                byte[] data = sha256Hash.ComputeHash(Encoding.ASCII.GetBytes(value));
+                // UTF-8, so uids differing only in non-ASCII characters hash apart; ASCII uids
+                // hash as before.
+                byte[] data = sha256Hash.ComputeHash(Encoding.UTF8.GetBytes(value));
 
                 StringBuilder sBuilder = new StringBuilder();
 
