@@ -1,6 +1,9 @@
+using System.IO;
+using System.Runtime.Serialization;
 using valvivex.Integra.Model.AttiClinici.Prescrizione;
 using valvivex.Integra.Model.AttiClinici.Referti;
 using valvivex.Integra.Model.Entita;
+using valvivex.Integra.Model.Liste;
 using Xunit;
 
 namespace Backend.Tests.Model
@@ -24,6 +27,26 @@ namespace Backend.Tests.Model
             var letto = Identifiable.CreateFromXml<Referto>(referto.ToXmlString());
             var esito = Assert.IsType<EsitoLibero>(Assert.Single(Assert.Single(letto.ListaItemReferto).Esiti));
             Assert.Equal("negativo", esito.TestoEsito);
+        }
+
+        [Fact]
+        public void ATypedListReadsBackItsOwnXml()
+        {
+            var esiti = new EsitiCollection { new EsitoLibero { TestoEsito = "negativo" } };
+            var letti = EsitiCollection.CreateFromXml(esiti.ToXmlString());
+            Assert.Equal("negativo", Assert.IsType<EsitoLibero>(Assert.Single(letti)).TestoEsito);
+        }
+
+        [Fact]
+        public void AQueueItemKeepsItsDocumentType()
+        {
+            var serializer = new DataContractSerializer(typeof(ItemCodaDocumenti));
+            var xml = new MemoryStream();
+            serializer.WriteObject(xml, new ItemCodaDocumenti { Documento = new Prescrizione(), DocumentType = typeof(Prescrizione) });
+            xml.Position = 0;
+            var letto = (ItemCodaDocumenti)serializer.ReadObject(xml);
+            Assert.IsType<Prescrizione>(letto.Documento);
+            Assert.Equal(typeof(Prescrizione), letto.DocumentType);
         }
     }
 }

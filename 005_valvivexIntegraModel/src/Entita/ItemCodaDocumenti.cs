@@ -44,11 +44,17 @@ namespace valvivex.Integra.Model.Entita
         public string IdDocumento { get; set; }
 
         /// <summary>
-        /// The serializer must be able to handle this Type value; a type that is not known to it
-        /// fails at write time.
+        /// The serializer cannot write a Type, so it travels as its assembly-qualified name.
         /// </summary>
-        [DataMember]
+        [IgnoreDataMember]
         public Type DocumentType { get; set; }
+
+        [DataMember(Name = "DocumentType")]
+        private string DocumentTypeName
+        {
+            get { return DocumentType?.AssemblyQualifiedName; }
+            set { DocumentType = value == null ? null : Type.GetType(value); }
+        }
 
         private IDictionary<string, string> _metadata;
         [DataMember(IsRequired = false)]

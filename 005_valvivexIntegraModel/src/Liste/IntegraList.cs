@@ -14,18 +14,18 @@ namespace valvivex.Integra.Model.Liste
     /// Base for the typed lists that travel as XML. Subclasses use their own runtime type when
     /// writing.
     /// </summary>
-    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/DrareFen.Integra.Model")]
+    [CollectionDataContract(Namespace = "http://schemas.datacontract.org/2004/07/DrareFen.Integra.Model")]
     public class IntegraList<T> : List<T>
     {
         /// <summary>
-        /// Always reads as IntegraList&lt;T&gt;, so XML written by a subclass through ToXmlString
-        /// has a different root and will not load here.
+        /// Always reads as IntegraList&lt;T&gt;, whatever the root's name, so XML written by a
+        /// subclass through ToXmlString loads here too.
         /// </summary>
         public static IntegraList<T> CreateFromXml(string xml)
         {
             XmlReader r = XmlReader.Create(new System.IO.StringReader(xml));
             DataContractSerializer serializer = new DataContractSerializer(typeof(IntegraList<T>));
-            IntegraList<T> newObj = (IntegraList<T>)serializer.ReadObject(r);
+            IntegraList<T> newObj = (IntegraList<T>)serializer.ReadObject(r, false);
             return newObj;
         }
 
