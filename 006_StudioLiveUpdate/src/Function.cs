@@ -147,13 +147,17 @@ namespace StudioLiveUpdate
                         else 
                         {
                             // The first parameter is the component code; the rest are passed on,
-                            // and a "|" list is tried item by item in the second slot.
+                            // and a "|" list is tried item by item in its own slot.
                             string[] args_array = new string[parameters.Length-1];
                             string[] parameterMulti = null;
+                            int multiSlot = 0;
                             for (int i = 1; i < parameters.Length; i++)
                             {
                                 if (parameters[i].Contains("|"))
+                                {
                                     parameterMulti = parameters[i].Split('|');
+                                    multiSlot = i - 1;
+                                }
                                 else
                                     args_array[i - 1] = parameters[i];
                             }
@@ -162,13 +166,11 @@ namespace StudioLiveUpdate
                             {
                                 for (int j = 0; j < parameterMulti.Length; j++)
                                 {
-                                    // Slot 1 must exist, so a "|" list needs at least two
-                                    // parameters after the component code.
-                                    args_array[1] = parameterMulti[j];
+                                    args_array[multiSlot] = parameterMulti[j];
                                     
                                     lock (messageLock)
                                     {
-                                        message = args_array[1];
+                                        message = args_array[multiSlot];
                                     }
 
                                     // Stops at the first candidate that finds an update, or once

@@ -171,6 +171,8 @@ namespace StudioLiveUpdate
                 if (IsElevated())
                 {
                     CreateDeviceID();
+                    if (key != null)
+                        key.Close();
                     key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\VALVIVEX");
                 }
             }

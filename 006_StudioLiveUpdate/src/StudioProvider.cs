@@ -89,9 +89,8 @@ namespace StudioLiveUpdate
 
             if (rk != null)
             {
-                // An existing key with no VersionAgree gives an empty string, and new Version
-                // throws on it.
-                info.Version = new Version((string)rk.GetValue("VersionAgree", string.Empty));
+                // No VersionAgree, as with no key at all, means not yet accepted: 0.0.0.
+                info.Version = new Version((string)rk.GetValue("VersionAgree", "0.0.0"));
                 
                 DateTime dtAgree = DateTime.MinValue;
                 // An unreadable date leaves AcceptanceDate at its default, MinValue.
@@ -100,6 +99,8 @@ namespace StudioLiveUpdate
 
                 rk.Close();
             }
+            else
+                info.Version = new Version("0.0.0");
 
             info.ProductVersion = GetProductVersion();
             return info;
@@ -254,7 +255,7 @@ namespace StudioLiveUpdate
                 user.UID = ReadValue<Guid>(dr, "idRowGuid");
                 user.Code_Ut = ReadValue<string>(dr, "codice_ut");
                 // The region is padded to three characters, e.g. "8" gives "800".
-                user.CodeRegion = ReadValue<string>(dr, "sRegione").PadRight(3, '0');
+                user.CodeRegion = ReadValue<string>(dr, "sRegione")?.PadRight(3, '0');
                 user.CodeASL = ReadValue<string>(dr, "sCodRegAsl");
                 // Keeps the last three characters; a code shorter than three throws.
                 if (!string.IsNullOrEmpty(user.CodeASL))
@@ -318,6 +319,8 @@ namespace StudioLiveUpdate
                 }
                 conn.Close();
             }
+            else
+                conn.Close();
 
             return user;
         }

@@ -144,6 +144,7 @@ namespace StudioLiveUpdate
             UserStudio utente = null;
             string percorso = null;
             Guid idRowGuid = new Guid();
+            OleDbConnection cnn = null;
 
             if (string.IsNullOrEmpty(code_ut))
             {
@@ -156,7 +157,7 @@ namespace StudioLiveUpdate
                 {
                     // step 1
 
-                    OleDbConnection cnn = new OleDbConnection(string.Format(strCnn, GetVenereFilePath(VENERE_KEY_PATH, "utenti.mdb"), GetDbFileRegistry()));
+                    cnn = new OleDbConnection(string.Format(strCnn, GetVenereFilePath(VENERE_KEY_PATH, "utenti.mdb"), GetDbFileRegistry()));
                     cnn.Open();
                     OleDbCommand cmd = new OleDbCommand("SELECT * FROM Medici_Gruppo WHERE (cod_smi = ?)", cnn);
                     cmd.Parameters.AddWithValue("@cod_smi", int.Parse(code_ut));
@@ -278,6 +279,10 @@ namespace StudioLiveUpdate
                 }
                 catch
                 {
+                    // A half-read user is no user; the open database is released.
+                    utente = null;
+                    if (cnn != null)
+                        cnn.Close();
                 }
             }
 

@@ -3,8 +3,10 @@ using System.CodeDom.Compiler;
 using System.ComponentModel;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
 using Microsoft.CSharp;
 using Microsoft.Win32;
 using StudioLiveUpdate;
@@ -60,12 +62,18 @@ namespace Backend.Tests.LiveUpdate
     {
         /// <summary>
         /// Waits for the splash screen's worker to end, as the process would: Mono's WinForms
-        /// crashes when two threads drive it at once.
+        /// crashes when two threads drive it at once. The program's error box is closed when it
+        /// shows, so a failure gives false.
         /// </summary>
         public bool LiveUpdate(params string[] args)
         {
             var function = new Function();
-            bool result = function.LiveUpdate(args);
+            bool result;
+            using (var timer = new System.Windows.Forms.Timer { Interval = 1000, Enabled = true })
+            {
+                timer.Tick += (s, e) => { foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList()) box.Close(); };
+                result = function.LiveUpdate(args);
+            }
             var worker = (BackgroundWorker)typeof(Function).GetField("bgw", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(function);
             while (worker != null && worker.IsBusy)
                 Thread.Sleep(10);
@@ -146,6 +154,11 @@ namespace Backend.Tests.LiveUpdate
 
             Assert.True(program.LiveUpdate("-c:INF,BDTB=2026.1.1,BDPF=2026.1.1|BDPA=2026.1.1"));
             Assert.Equal("Found", program.Get(Infantia, "LiveUpdateStatus"));
+
+            // The list may be the only parameter (Venere, with no splash screen).
+            Forget();
+            Assert.True(program.LiveUpdate("-c:VEN,BDPF=2026.1.1|BDPA=2026.1.1"));
+            Assert.Contains("\"ProductCode\":\"VENERE_BDPA\"", Sent("checks.txt").Last());
         }
     }
 }

@@ -66,6 +66,16 @@ namespace Backend.Tests.LiveUpdate
         }
 
         [Fact]
+        public void LoginAfterACheckReadsTheAgreementNotYetAccepted()
+        {
+            Profim();
+            program.Delete(@"SOFTWARE\Melredex\SetupData\Profim2000");
+            Assert.True(program.LiveUpdate("-c:PRO"));
+            Assert.True(program.LiveUpdate("-l:PROF01,PRO"));
+            Assert.Contains("\"LicenseVersion\":\"0.0.0\"", Assert.Single(Sent("licenses.txt")));
+        }
+
+        [Fact]
         public void VenereLoginStoresTheLicenceInTheRegistry()
         {
             Forget();
@@ -76,6 +86,10 @@ namespace Backend.Tests.LiveUpdate
             program.Set(@"software\valvivex\venere\License", "user_7", "1.0|20240101120000|3.0.0.200101");
             Database(service.Folder, "utenti", "INSERT INTO Medici_Gruppo VALUES (7, '" + medico + "', '6f9619ff-8b86-d011-b42d-00c04fc964fd');");
             Database(medico, "utenti", "INSERT INTO Medico VALUES (7, 'LUCA', 'VERDI', NULL, 'VRDLCU65B02F205Z', 101);");
+            // Without the physician's venere.mdb there is no user to log in.
+            File.Delete(Path.Combine(medico, "venere.mdb"));
+            Assert.True(program.LiveUpdate("-l:7,VEN"));
+            Assert.Empty(Sent("licenses.txt"));
             Database(medico, "venere", "INSERT INTO Regioni VALUES ('120', 'X');");
 
             Assert.True(program.LiveUpdate("-l:7,VEN", "-l:7,VEN"));
