@@ -78,6 +78,26 @@ namespace Backend.Tests.AIS
         }
 
         [Fact]
+        public void AnotherSessionsStopLeavesTheRelayToTheFirst()
+        {
+            string first = "T" + Guid.NewGuid().ToString("N"), second = "T" + Guid.NewGuid().ToString("N");
+            Func<string, bool> piped = name => File.Exists(Path.Combine(Path.GetTempPath(), "CoreFxPipe_valvivex.it.AIS.connector" + name));
+            var lines = new List<string>();
+            Process receiver = ComHost(lines, "valvivex.it.AIS.Connector.COM.Proxy", "Start", first, "listener", "--", "Stop");
+            WaitFor(() => piped("") && piped(first));
+            Process other = ComHost(new List<string>(), "valvivex.it.AIS.Connector.COM.Proxy", "Start", second, "listener", "--", "Stop");
+            WaitFor(() => piped(second));
+            other.StandardInput.WriteLine();
+            Assert.True(other.WaitForExit(20000));
+
+            Assert.True(ComHost(new List<string>(), "valvivex.it.AIS.Connector.IPC.Commands.InvokeCommand", "Invoke", "-", Request("OpenPatient", "R1")).WaitForExit(20000));
+            WaitFor(() => { lock (lines) return lines.Any(l => l.StartsWith("listener.")); });
+            receiver.StandardInput.WriteLine();
+            Assert.True(receiver.WaitForExit(20000));
+            Assert.Contains("<ReferenceID>R1</ReferenceID>", Assert.Single(lines.Where(l => l.StartsWith("listener.SendAction(OpenPatient, "))));
+        }
+
+        [Fact]
         public void MdRChannelChosenByTheRegistryBringsEachActionOnceInOrder()
         {
             using (var key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Melredex\Intermed"))
@@ -108,6 +128,19 @@ namespace Backend.Tests.AIS
             Assert.Equal(Request("OpenPatient", "R1"), FileSystemProcessComunication.GetMessage().Trim());
             Assert.Equal(Request("PrintPrescription", "R2"), FileSystemProcessComunication.GetMessage().Trim());
             Assert.Equal("", FileSystemProcessComunication.GetMessage());
+        }
+
+        [Fact]
+        public void FileSystemChannelKeepsMessagesSentTogetherApart()
+        {
+            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "VALVIVEX", "Connector", "Messages");
+            new FileSystemProcessComunication().Connect(null);
+            string[] sent = Enumerable.Range(1, 5).Select(i => Request("OpenPatient", "R" + i)).ToArray();
+            foreach (string message in sent)
+                InvokeCommand.InvokeWithChannel("OpenPatient", message, "", "FileSystem");
+            WaitFor(() => Directory.Exists(folder) && Directory.GetFiles(folder).Length == sent.Length);
+
+            Assert.Equal(sent.OrderBy(m => m), sent.Select(m => FileSystemProcessComunication.GetMessage().Trim()).OrderBy(m => m));
         }
     }
 }

@@ -81,6 +81,7 @@ namespace Backend.Tests.AIS
             Context.Services.Remove("PersonnelService");
             Assert.True(igea.WriteData(User, FiscalCode, "Branca", "Chirurgia"));
             Assert.Equal("Chirurgia", Execute("ReadData", "userUID=" + User + ",userFiscalCode=" + FiscalCode + ",keyParam=Branca"));
+            Assert.Equal("Chirurgia", Execute("ReadData", "userUID=" + User + ",userFiscalCode=" + FiscalCode + ",keyParam=Branca,"));
         }
 
         [Fact]
@@ -103,6 +104,7 @@ namespace Backend.Tests.AIS
             Assert.Throws<ArgumentException>(() => Execute("ReadData", "userUID=" + User + ",userFiscalCode=" + FiscalCode));
             Assert.Throws<ArgumentException>(() => Execute("ReadData", "userUID=nonguid,userFiscalCode=" + FiscalCode + ",keyParam=Branca"));
             Assert.Throws<ArgumentException>(() => Execute("ReadData", "userUID"));
+            Assert.Throws<ArgumentException>(() => Execute("ReadData", "userUID=" + User + ",userFiscalCode=" + FiscalCode + ",keyParam"));
             Assert.Equal("Wrong action Fattura", Assert.Throws<NotImplementedException>(() => Execute("Fattura", "userUID=" + User)).Message);
             Assert.Equal("Wrong service name for GSR", Assert.Throws<Exception>(() => gateway.Execute("GSR", "ReadData", "userUID=" + User)).Message);
         }

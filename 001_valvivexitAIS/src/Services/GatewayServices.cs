@@ -55,10 +55,14 @@ namespace valvivex.it.AIS.Services
                 {
                     throw new ArgumentException("param not valid");
                 }
-                string[] par = param.Split(',');
+                string[] par = param.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 foreach (var item in par)
                 {
                     var i = item.Split(new char[] { '=' }, 2);
+                    if (i.Length < 2)
+                    {
+                        throw new ArgumentException("param not valid");
+                    }
                     dictParams.Add(i[0], i[1]);
                 }
             }

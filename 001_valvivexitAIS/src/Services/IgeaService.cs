@@ -275,6 +275,10 @@ namespace valvivex.it.AIS.Services
                 {
                     baseKey = Registry.CurrentUser;
                 }
+                if (ivirusKey != null)
+                {
+                    ivirusKey.Close();
+                }
 
                 RegistryKey key = baseKey.OpenSubKey(@"SOFTWARE\Melredex\Profim2000");
                 if(key == null)
@@ -286,6 +290,7 @@ namespace valvivex.it.AIS.Services
                 if (key != null)
                 {
                     MDRPathBase = (string)key.GetValue("Path Archivi Base", string.Empty);
+                    key.Close();
                 }
 
                 if (string.IsNullOrEmpty(MDRPathBase) || !Directory.Exists(MDRPathBase))
@@ -306,9 +311,10 @@ namespace valvivex.it.AIS.Services
             StringDictionary sd = new StringDictionary();
             if (System.IO.File.Exists(LocaldataFile))
             {
-                XmlReader reader = XmlReader.Create(LocaldataFile);
-                sd = CreateFromXmlReader<StringDictionary>(reader);
-                reader.Close();
+                using (XmlReader reader = XmlReader.Create(LocaldataFile))
+                {
+                    sd = CreateFromXmlReader<StringDictionary>(reader);
+                }
             }
             if(sd.ContainsKey(key))
             {
@@ -322,9 +328,10 @@ namespace valvivex.it.AIS.Services
             StringDictionary sd = new StringDictionary();
             if (System.IO.File.Exists(LocaldataFile))
             {
-                XmlReader reader = XmlReader.Create(LocaldataFile);
-                sd = CreateFromXmlReader<StringDictionary>(reader);
-                reader.Close();
+                using (XmlReader reader = XmlReader.Create(LocaldataFile))
+                {
+                    sd = CreateFromXmlReader<StringDictionary>(reader);
+                }
             }
             if (sd.ContainsKey(key))
             {

@@ -242,6 +242,7 @@ namespace valvivex.it.AIS.Connector.Common
                         if(key.GetValue(regV) != null){
                             ret = key.GetValue(regV).ToString();    
                         }                        
+                        key.Close();
                     }
                 }
                 catch {}

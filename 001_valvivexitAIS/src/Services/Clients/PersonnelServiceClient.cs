@@ -27,8 +27,8 @@ namespace valvivex.it.AIS.Services.Clients
             StringBuilder param = new StringBuilder();
             param.Append("/getUserDetail?");
             param.Append("userID=" + userUID.ToString());
-            param.Append("&key=" + keyData);
-            param.Append("&taxCode=" + fiscalCode);
+            param.Append("&key=" + System.Net.WebUtility.UrlEncode(keyData));
+            param.Append("&taxCode=" + System.Net.WebUtility.UrlEncode(fiscalCode));
             
             string result = wrq.MakeRequest(param.ToString());
             XmlDocument doc = new XmlDocument();
@@ -38,7 +38,7 @@ namespace valvivex.it.AIS.Services.Clients
             ns.AddNamespace("a", "http://valvivex.it/AIS/Services/");
             XmlNode n = doc.SelectSingleNode("a:GetUserDetailResponse/a:GetUserDetailResult", ns);
             
-            return n.InnerXml;
+            return n.InnerText;
         }
 
         T CreateFromXml<T>(string s)
@@ -61,9 +61,9 @@ namespace valvivex.it.AIS.Services.Clients
             StringBuilder param = new StringBuilder();
             param.Append("/setUserDetail?");
             param.Append("userID=" + userUID.ToString());
-            param.Append("&taxCode=" + fiscalCode);
-            param.Append("&key=" + keyInfo);
-            param.Append("&value=" + valueInfo);
+            param.Append("&taxCode=" + System.Net.WebUtility.UrlEncode(fiscalCode));
+            param.Append("&key=" + System.Net.WebUtility.UrlEncode(keyInfo));
+            param.Append("&value=" + System.Net.WebUtility.UrlEncode(valueInfo));
 
             wrq.MakeRequest(param.ToString());
         }

@@ -17,8 +17,7 @@ namespace valvivex.it.AIS.Connector.IPC.FileSystem
 
         public override bool Send(string message)
         {
-            WriteMessage("Message", message);
-            return true;
+            return WriteMessage("Message", message);
         }
 
         public override bool Send(string message, string sessionId)
@@ -73,7 +72,7 @@ namespace valvivex.it.AIS.Connector.IPC.FileSystem
 
         #region ClientSide
 
-        internal static void WriteMessage(string Title, string message)
+        internal static bool WriteMessage(string Title, string message)
         {
             try
             {
@@ -83,7 +82,14 @@ namespace valvivex.it.AIS.Connector.IPC.FileSystem
                 {
                     Directory.CreateDirectory(folder);
                 }
-                sw = new StreamWriter(Path.Combine(folder, string.Format("{0}_{1}.msg", DateTime.Now.ToString("yyyy_MM_ddTHH_mm_ss_fffZ", System.Globalization.CultureInfo.InvariantCulture), Title)), true);
+                // Un file nuovo per messaggio: se il nome di questo millisecondo c'è già, si prende quello del successivo.
+                string file;
+                do
+                {
+                    file = Path.Combine(folder, string.Format("{0}_{1}.msg", DateTime.Now.ToString("yyyy_MM_ddTHH_mm_ss_fffZ", System.Globalization.CultureInfo.InvariantCulture), Title));
+                }
+                while (File.Exists(file));
+                sw = new StreamWriter(new FileStream(file, FileMode.CreateNew));
                 sw.WriteLine(message);
                 sw.Flush();
                 if (sw != null)
@@ -91,10 +97,12 @@ namespace valvivex.it.AIS.Connector.IPC.FileSystem
                     sw.Dispose();
                     sw.Close();
                 }
+                return true;
             }
             catch (Exception ex)
             {
                 Log.Error(ex, "WriteMessage");
+                return false;
             }
         }
         #endregion

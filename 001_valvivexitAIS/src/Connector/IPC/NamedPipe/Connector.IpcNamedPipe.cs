@@ -284,13 +284,14 @@ namespace valvivex.it.AIS.Connector.IPC.NamedPipe
         class RetroBuild130
         {
             private readonly string _stopListenMessage = "valvivex.it.AIS.Connector.STOP_NAMED_PIPE_LISTEN";
-            private bool awake_1_3_0 = true;
+            private bool awake_1_3_0 = false;
 
             //Clean old Pipe Version
             public void ConnectAsync()
             {
                 if (NamedPipe.ExistNamedPipes(Context.endpoint) == false)
                 {
+                    awake_1_3_0 = true;
                     Thread thread = new Thread(() => StartSync_1_3_0(Context.endpoint));
                     thread.Start();
                 }
@@ -355,7 +356,11 @@ namespace valvivex.it.AIS.Connector.IPC.NamedPipe
             internal void Stop()
             {
                 Log.Information("Stop", "NamedPipeProcessComunication.Stop_1_3_0");
-                this.Send(this._stopListenMessage);
+                // Solo il proprio ascolto: la pipe fissa può essere di un'altra istanza, che resta in ascolto.
+                if (awake_1_3_0)
+                {
+                    this.Send(this._stopListenMessage);
+                }
             }
         }
     }
