@@ -38,7 +38,8 @@ namespace Backend.Tests.LansaRen
                 "INSERT INTO FARM_TERAPIE VALUES (10,5,'2024-01-01',NULL,'1 cp al mattino'); " +
                 "INSERT INTO ESA_OB VALUES (10,'2024-01-10',150,95),(10,'2024-02-10',135,85); " +
                 "INSERT INTO ANTINFLUENZA VALUES (10,NULL,'2023-10-15','2023-10-15',0,1,'026089019',1,1,1,2,'','LOT-FLU',NULL,NULL,NULL); " +
-                "INSERT INTO PAZVAC VALUES (10,NULL,'3','2022-05-10','2022-05-10',0,0,'',2,1,1,1,'richiamo','LOT-TET',NULL,NULL,NULL); " +
+                "INSERT INTO PAZVAC VALUES (10,NULL,'3','2022-05-10','2022-05-10',0,0,'',2,1,1,1,'richiamo','LOT-TET',NULL,NULL,NULL), " +
+                "(10,NULL,'3','2021-04-01','2021-04-03',0,0,'099999999',1,1,1,1,'','LOT-IGNOTO',NULL,NULL,NULL); " +
                 "INSERT INTO VISITAPROBL VALUES (10,'2024-02-10',3,0,'Controllo pressione',''); " +
                 "INSERT INTO RIEPIL VALUES (1,10,1,501,'2024-01-05','','',1,'','',0,''),(2,10,0,5,'2024-01-20','401.9','',2,'13','1 cp',1,''), " +
                 "(3,10,2,502,'2024-02-10','','Dolore toracico',1,'','',0,''),(4,10,8,503,'2024-02-11','','Lombalgia',0,'','',0,''), " +
@@ -67,6 +68,8 @@ namespace Backend.Tests.LansaRen
             Once(xml, "<DataRilevazione>2024-02-10T00:00:00</DataRilevazione><Diastolica>85</Diastolica><Sistolica>135</Sistolica>");
             Once(xml, "<Lotto>LOT-FLU</Lotto><Tipologia><ID><Code>14</Code>");
             Once(xml, "<Lotto>LOT-TET</Lotto><Tipologia><ID><Code>3</Code>");
+            Once(xml, "<DataEffettuazione>2021-04-03T00:00:00</DataEffettuazione>");
+            Once(xml, "<Tipo><ID><Code>099999999</Code><CodeSystemName>CATALOGOREGIONALETIPOVACCINO</CodeSystemName><DisplayName/></ID></Tipo><Lotto>LOT-IGNOTO</Lotto>");
             Once(xml, "<DataPrestazione>2024-02-10T00:00:00</DataPrestazione><IpotesiDiagnostica i:nil=\"true\"/><Problema i:nil=\"true\"/><TipoAccesso>05</TipoAccesso>");
             Once(xml, "<NotaAIFA>13</NotaAIFA>");
             Once(xml, "<Code>89.7</Code><CodeSystemName>NOMENCLATORENAZIONALEPRESTAZIONI</CodeSystemName><DisplayName>Visita cardiologica</DisplayName></ID></IDs><Branche><Branca><IDs><ID><Code>C01</Code>");

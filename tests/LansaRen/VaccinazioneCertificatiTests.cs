@@ -21,7 +21,8 @@ namespace Backend.Tests.LansaRen
             Sql(app, "Data5", "INSERT INTO VacCatRischio VALUES ('R01','2','Malattie croniche'); INSERT INTO Vaccinazioni VALUES (5,'C','VAC_016','Antinfluenzale')");
             Sql(app, "Ven_Work", "INSERT INTO SPEFAR VALUES (1,'026089019','VAXIGRIP','J07BB02'); INSERT INTO ATC VALUES ('J07BB02','Vaccino influenzale')");
             Sql(medico, "Venere", "INSERT INTO EVENTI_PRINCIPALE VALUES (30,10,0,'','2023-11-02 10:00:00',''); " +
-                                  "INSERT INTO EVENTI_VACCINI VALUES (3,30,5,'[AIC]026089019','L123X','R01','2023','2024',1,'I','BS','C',2,'',NULL)");
+                                  "INSERT INTO EVENTI_VACCINI VALUES (3,30,5,'[AIC]026089019','L123X','R01','2023','2024',1,'I','BS','C',2,'',NULL), " +
+                                  "(6,30,5,'[AIC]099999999','L999X','R01','2023','2024',1,'I','BS','C',1,'',NULL)");
 
             string xml = serializer.RegistraVaccinazionePre(1, 1, 10, 3);
             Guid.Parse(xml.Substring(xml.IndexOf("<IDs><ID><Code>") + 15, 36));
@@ -32,6 +33,10 @@ namespace Backend.Tests.LansaRen
             Assert.Contains("<SitoDiSomministrazione><ID><Code>BS</Code><CodeSystemName>CODICEINTERNOAPPLICATIVOCC</CodeSystemName><DisplayName>Braccio sinistro</DisplayName>", xml);
             Assert.Contains("<Dose>2</Dose>", xml);
             Assert.Equal("", serializer.RegistraVaccinazionePre(1, 1, 10, 4));
+
+            string ignoto = serializer.RegistraVaccinazionePre(1, 1, 10, 6);
+            Assert.Contains("<Lotto>L999X</Lotto>", ignoto);
+            Assert.Contains("<Dose>1</Dose>", ignoto);
         }
 
         [Fact]

@@ -1849,10 +1849,9 @@ namespace LansaRen.DALVenere
                         if ((farmaco != null) && (farmaco.IDs != null) && (farmaco.IDs.GetIDbyCodeSystem(CodeSystemName.AIC) != null))
                             display = farmaco.IDs.GetIDbyCodeSystem(CodeSystemName.AIC).DisplayName;
                         vaccino.AddID(varNomeProdotto, CodeSystemName.AIC, display);
-                        // farmaco is dereferenced here without the null checks used above. An
-                        // unknown code therefore ends in the catch, and the object is returned
-                        // without the later fields.
-                        vaccino.AddID(farmaco.IDs.GetIDbyCodeSystem(CodeSystemName.ATC).Code, CodeSystemName.ATC, farmaco.IDs.GetIDbyCodeSystem(CodeSystemName.ATC).DisplayName);
+                        // A code unknown to the catalogue, or one without an ATC id, adds no ATC.
+                        if ((farmaco != null) && (farmaco.IDs != null) && (farmaco.IDs.GetIDbyCodeSystem(CodeSystemName.ATC) != null))
+                            vaccino.AddID(farmaco.IDs.GetIDbyCodeSystem(CodeSystemName.ATC).Code, CodeSystemName.ATC, farmaco.IDs.GetIDbyCodeSystem(CodeSystemName.ATC).DisplayName);
                     }
                     else if (!string.IsNullOrEmpty(varNomeProdotto) && !varNomeProdotto.StartsWith("[AIC]"))
                     {
@@ -2510,7 +2509,7 @@ namespace LansaRen.DALVenere
                     LansaRen.Models.Vaccinaz vaccinaz = new LansaRen.Models.Vaccinaz();
 
                     vaccinaz.Tipo = TipoDocumento.VACCINAZIONE;
-                    vaccinaz.DataEffettuazione = Utils.GetValueOrDefault<DateTime>(drRead, "DataCreazione");
+                    vaccinaz.DataEffettuazione = Utils.GetValueOrDefault<DateTime>(drRead, "DataEff");
                     vaccinaz.DataCreazione = Utils.GetValueOrDefault<DateTime>(drRead, "DataCreazione");
 
                     ID categoria = CodificheCC.DecodificaCategoriaDiRischio(Utils.GetValueOrDefault<short>(drRead, "motivo"));
@@ -2548,9 +2547,8 @@ namespace LansaRen.DALVenere
                         if ((varFarmaco != null) && (varFarmaco.IDs != null) && (varFarmaco.IDs.GetIDbyCodeSystem(CodeSystemName.AIC) != null))
                             display = varFarmaco.IDs.GetIDbyCodeSystem(CodeSystemName.AIC).DisplayName;
                         vaccino.Tipo.Add(new ID(varIDcodifica, CodeSystemName.CATALOGOREGIONALETIPOVACCINO, display));
-                        // varFarmaco is dereferenced without a null check. An unknown CodSanVac
-                        // sends the whole read to the catch, and the list stays partial.
-                        ID varID = varFarmaco.IDs.GetIDbyCodeSystem(CodeSystemName.ATC);
+                        // An unknown CodSanVac gives no drug, so no ATC id.
+                        ID varID = ((varFarmaco != null) && (varFarmaco.IDs != null)) ? varFarmaco.IDs.GetIDbyCodeSystem(CodeSystemName.ATC) : null;
                         if ((varID != null) && (!string.IsNullOrEmpty(varID.Code)))
                             vaccino.Tipo.Add(new ID(varFarmaco.IDs.GetIDbyCodeSystem(CodeSystemName.ATC).Code, CodeSystemName.ATC,
                                                      varFarmaco.IDs.GetIDbyCodeSystem(CodeSystemName.ATC).DisplayName));

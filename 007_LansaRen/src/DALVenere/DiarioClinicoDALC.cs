@@ -170,6 +170,10 @@ namespace LansaRen.DALVenere
             {
                 throw new DALException(ex, DALException.ExceptionCode.INTDAL_02200);
             }
+            finally
+            {
+                Utils.CloseReader(drs);
+            }
         }
 
         /// <summary>
@@ -584,7 +588,13 @@ namespace LansaRen.DALVenere
                 IList<IDbDataParameter> paramList = new List<IDbDataParameter>();
 
                 //query
+                //i parametri sono legati per posizione: paziente e date per ciascuna delle due query dell'UNION
                 paramList.Add(new OleDbParameter("@codPaz", codePaziente));
+                if (DataInizio != DateTime.MinValue & DataFine != DateTime.MinValue)
+                {
+                    paramList.Add(new OleDbParameter("@dataInizio", DataInizio.ToString("yyyyMMdd")));
+                    paramList.Add(new OleDbParameter("@dataFine", DataFine.ToString("yyyyMMdd")));
+                }
                 paramList.Add(new OleDbParameter("@codPaz1", codePaziente));
                 if (DataInizio != DateTime.MinValue & DataFine != DateTime.MinValue)
                 {
@@ -592,9 +602,9 @@ namespace LansaRen.DALVenere
                     paramList.Add(new OleDbParameter("@dataFine", DataFine.ToString("yyyyMMdd")));
                 }
                 string dbQuery = "SELECT ig.cod_fisc as CF, ar.cognome as Cognome, ar.nome as Nome, ar.sesso as Sesso, ar.data_nasc as DataNascita, ig.luogo_nas as LuogoNascita, an.data_somm as DataVaccino, an.data_ins as DataReg, an.tipo_vaccino as TipoVaccino, '' as Codice_vac, an.vaccinato as Somministrato, '' as Nota FROM ANTINFLUENZA AS an, ARCHIVIO AS ar, INF_GEN AS ig WHERE (an.cod_paz=@codPpaz) and (ar.cod_paz=an.cod_paz) and (ig.cod_paz=an.cod_paz) and (an.data_somm is not null) ";
-                if (DataInizio != DateTime.MinValue & DataFine != DateTime.MinValue) dbQuery += " AND FORMAT(an.data_somm,'yyyyMMdd') >= '@dataInizio' AND FORMAT(an.data_somm,'yyyyMMdd') <= '@dataFine' ";
+                if (DataInizio != DateTime.MinValue & DataFine != DateTime.MinValue) dbQuery += " AND FORMAT(an.data_somm,'yyyyMMdd') >= @dataInizio AND FORMAT(an.data_somm,'yyyyMMdd') <= @dataFine ";
                 dbQuery += "UNION SELECT ig.cod_fisc as CF, ar.cognome as Cognome, ar.nome as Nome, ar.sesso as Sesso, ar.data_nasc as DataNascita, ig.luogo_nas as LuogoNascita, pv.datavac as DataVaccino, pv.datavac as DataReg, '' as TipoVaccino, pv.codice as Codice_vac, '' as Somministrato, pv.sNote as Nota FROM PAZVAC AS pv, ARCHIVIO AS ar, INF_GEN AS ig WHERE (pv.cod_paz=@codPaz1) and (ar.cod_paz=pv.cod_paz) and (ig.cod_paz=ar.cod_paz) and (pv.datavac is not null) ";
-                if (DataInizio != DateTime.MinValue & DataFine != DateTime.MinValue) dbQuery += " AND FORMAT(pv.datavac,'yyyyMMdd') >= '@dataInizio' AND FORMAT(pv.datavac,'yyyyMMdd') <= '@dataFine' ";
+                if (DataInizio != DateTime.MinValue & DataFine != DateTime.MinValue) dbQuery += " AND FORMAT(pv.datavac,'yyyyMMdd') >= @dataInizio AND FORMAT(pv.datavac,'yyyyMMdd') <= @dataFine ";
 
                 //creo una vaccinazione per ogni record
                 drs = Utils.ExecuteReader(dbQuery, Utils.GetConnectionString(Utils.TipoDbVenere.VDB_VENERE), paramList);
@@ -692,7 +702,7 @@ namespace LansaRen.DALVenere
                     paramList.Add(new OleDbParameter("@dataFine", DataFine.ToString("yyyyMMdd")));
                 }
                 string dbQuery = "SELECT vp.datareg, vp.idtipo, vp.id_probl, vp.problema, ig.cod_fisc, ar.cognome, ar.nome, ar.sesso,  ar.data_nasc, ig.luogo_nas, vp.sowneruid  FROM VISITAPROBL AS vp, ARCHIVIO AS ar, INF_GEN AS ig  WHERE (vp.cod_paz=@codPaz) and (ar.cod_paz=vp.cod_paz) and (ig.cod_paz=vp.cod_paz) and (vp.datareg is not null)";
-                if (DataInizio != DateTime.MinValue & DataFine != DateTime.MinValue) dbQuery += " AND FORMAT(vp.datareg,'yyyyMMdd') >= '@dataInizio' AND FORMAT(vp.datareg,'yyyyMMdd') <= '@dataFine' ";
+                if (DataInizio != DateTime.MinValue & DataFine != DateTime.MinValue) dbQuery += " AND FORMAT(vp.datareg,'yyyyMMdd') >= @dataInizio AND FORMAT(vp.datareg,'yyyyMMdd') <= @dataFine ";
 
                 //creo una prestazione per ogni record
                 drs = Utils.ExecuteReader(dbQuery, Utils.GetConnectionString(Utils.TipoDbVenere.VDB_VENERE), paramList);
