@@ -233,8 +233,8 @@ namespace LansaRen.DALVenere
 
         /// <summary>
         /// Looks up a municipality by its cadastral code on the VDB_VENERE database, not
-        /// VDB_VENWORK like the other methods here. Any error is swallowed and gives null, as does
-        /// a code that is not found.
+        /// VDB_VENWORK like the other methods here. Any error is logged and gives null, as does a
+        /// code that is not found.
         /// </summary>
         internal static valvivex.Integra.Model.CustomTypes.Comune DecodificaComuneDaCodFisc(string codeComune)
         {
@@ -257,8 +257,9 @@ namespace LansaRen.DALVenere
                     comune.AddID(codeComune, CodeSystemName.MEFCF, Utils.GetValueOrDefault<string>(dr, "CITTA"));
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                Utils.ErrorLogger(ex);
                 comune = null;
             }
             finally
@@ -638,7 +639,7 @@ namespace LansaRen.DALVenere
 
         /// <summary>
         /// Adds one ID for each matching row, so duplicate rows give duplicate IDs. A null code is
-        /// bound as DBNull. Exceptions propagate and skip the Close call.
+        /// bound as DBNull. Exceptions propagate after the reader is closed.
         /// </summary>
         internal static Prestazione DecodificaPrestazione(string codiceEsame)
         {
@@ -649,12 +650,18 @@ namespace LansaRen.DALVenere
                 new OleDbParameter("@codiceEsame", (object)codiceEsame ?? DBNull.Value)
             };
             IDataReader dr = Utils.ExecuteReader(queryText, Utils.GetConnectionString(Utils.TipoDbVenere.VDB_VENWORK), pars);
-            while (dr.Read())
+            try
             {
-                string descrizione = Utils.GetValueOrDefault<string>(dr, "sDesPresta");
-                prestazione.AddID(codiceEsame, CodeSystemName.CODICEINTERNOAPPLICATIVOCC, descrizione);
+                while (dr.Read())
+                {
+                    string descrizione = Utils.GetValueOrDefault<string>(dr, "sDesPresta");
+                    prestazione.AddID(codiceEsame, CodeSystemName.CODICEINTERNOAPPLICATIVOCC, descrizione);
+                }
             }
-            if (dr != null && !dr.IsClosed) dr.Close();
+            finally
+            {
+                if (dr != null && !dr.IsClosed) dr.Close();
+            }
             return prestazione;
         }
 
@@ -746,8 +753,8 @@ namespace LansaRen.DALVenere
         }
         
         /// <summary>
-        /// Runs the query with no parameters, so [valoreChiave] is left unbound. Errors are logged
-        /// and give an empty string.
+        /// Binds valoreChiave to the [valoreChiave] placeholder. Errors are logged and give an
+        /// empty string.
         /// </summary>
         internal static string SearchTableItem0(Utils.TipoDbVenere TipoDbVen, string nomeTabella, string campoChiave, string valoreChiave, string campoCercato)
         {
@@ -759,7 +766,7 @@ namespace LansaRen.DALVenere
                 {
                     string cmdText = "";
                     cmdText = string.Format("SELECT * FROM {0} WHERE {1} = [valoreChiave]", nomeTabella, campoChiave);
-                    dr = Utils.ExecuteReader(cmdText, Utils.GetConnectionString(TipoDbVen), null);
+                    dr = Utils.ExecuteReader(cmdText, Utils.GetConnectionString(TipoDbVen), new List<IDbDataParameter> { DataHelper.GetParameter<OleDbParameter>("valoreChiave", valoreChiave) });
                     if (dr.Read())
                     {
                         valore = Utils.GetValueOrDefault<string>(dr, campoCercato);
@@ -779,8 +786,8 @@ namespace LansaRen.DALVenere
 
         /// <summary>
         /// Returns the first row's campoCercato value, or an empty string when the key is empty or
-        /// nothing is found. The table and field names are put straight into the SQL text. An
-        /// exception skips objConn.Close.
+        /// nothing is found. The table and field names are put straight into the SQL text. The
+        /// connection is closed even when the fill throws.
         /// </summary>
         internal static string SearchTableItem(Utils.TipoDbVenere tipoDbVen, string nomeTabella, string campoChiave, string valoreChiave, string campoCercato)
         {
@@ -793,22 +800,27 @@ namespace LansaRen.DALVenere
                 sql = string.Format("SELECT * FROM {0} WHERE {1} = [valoreChiave]", nomeTabella, campoChiave);
 
                 objConn = (OleDbConnection)Utils.OpenConnection(tipoDbVen);
-
-                DataTable dt = new DataTable();
-                OleDbDataAdapter da = new OleDbDataAdapter(sql, objConn);
-                da.SelectCommand.Parameters.Add(DataHelper.GetParameter<OleDbParameter>("valoreChiave", @valoreChiave) );
-                da.Fill(dt);
-
-                if (dt.Rows.Count > 0)
+                try
                 {
-                    DataRow dr = dt.Rows[0];
-                    valore = Utils.GetValueOrDefault<string>(dr[campoCercato]);
-                    dr = null;
-                }
+                    DataTable dt = new DataTable();
+                    OleDbDataAdapter da = new OleDbDataAdapter(sql, objConn);
+                    da.SelectCommand.Parameters.Add(DataHelper.GetParameter<OleDbParameter>("valoreChiave", @valoreChiave) );
+                    da.Fill(dt);
 
-                dt = null;
-                da = null;
-                objConn.Close();
+                    if (dt.Rows.Count > 0)
+                    {
+                        DataRow dr = dt.Rows[0];
+                        valore = Utils.GetValueOrDefault<string>(dr[campoCercato]);
+                        dr = null;
+                    }
+
+                    dt = null;
+                    da = null;
+                }
+                finally
+                {
+                    objConn.Close();
+                }
             }
             return valore;
         }

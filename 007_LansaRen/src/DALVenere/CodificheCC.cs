@@ -88,8 +88,7 @@ namespace LansaRen.DALVenere
         #region privati
         /// <summary>
         /// Looks up one option description by area and option id. It returns an empty string when
-        /// no row matches or the query fails. Failures are swallowed without logging, so callers
-        /// cannot tell a missing row from an error.
+        /// no row matches or the query fails; a failure is logged.
         /// </summary>
         static private string DecodificaLista(int Id_Area, int Id_Combo)
         {
@@ -108,9 +107,9 @@ namespace LansaRen.DALVenere
                     _descrizioneCombo = Utils.GetValueOrDefault<string>(_rid, "DESCRIZIONE_COMBO");
                 }
             }
-            catch (Exception)
+            catch (Exception _ex)
             {
-
+                Utils.ErrorLogger(_ex);
             }
 
             finally
@@ -214,9 +213,8 @@ namespace LansaRen.DALVenere
                 _rid = Utils.ExecuteReader(_stringa, Utils.GetConnectionString(Utils.TipoDbVenere.Data5), _plist);
                 if (_rid.Read())
                 {
-                    // Specialistica_Lab equals Specialistica, so it reads Codice_Prestazioni.
-                    // Specialistica_Altre (2) has no case here and returns an empty string even
-                    // when the row exists.
+                    // Specialistica_Lab equals Specialistica; both, and Specialistica_Altre, read
+                    // Codice_Prestazioni.
                     switch (tipo)
                     {
                         case TipoPrescrizioneEnum.Sconosciuta:
@@ -226,6 +224,7 @@ namespace LansaRen.DALVenere
                             codiceEsenzione = Utils.GetValueOrDefault<string>(_rid, "Codice_Farmaci");
                             break;
                         case TipoPrescrizioneEnum.Specialistica:
+                        case TipoPrescrizioneEnum.Specialistica_Altre:
                             codiceEsenzione = Utils.GetValueOrDefault<string>(_rid, "Codice_Prestazioni");
                             break;
                     }
@@ -549,9 +548,16 @@ namespace LansaRen.DALVenere
                         break;
                 }
                 _rid = Utils.ExecuteReader(_sqlQuery, Utils.GetConnectionString(Utils.TipoDbVenere.Data5), _plist);
-                if (_rid.Read())
+                try
                 {
-                    return Utils.GetValueOrDefault<int>(_rid, "ID_ICD9");
+                    if (_rid.Read())
+                    {
+                        return Utils.GetValueOrDefault<int>(_rid, "ID_ICD9");
+                    }
+                }
+                finally
+                {
+                    Utils.CloseReader(_rid);
                 }
             }
 
@@ -569,6 +575,7 @@ namespace LansaRen.DALVenere
                 ID _prest = new ID(Utils.GetValueOrDefault<int>(_testataReader, "Id_Prestazione").ToString(),
                      CodeSystemName.CODICEINTERNOAPPLICATIVOCC, Utils.GetValueOrDefault<string>(_testataReader, "Prestazione_Descrizione"));
 
+                Utils.CloseReader(_testataReader);
                 return _prest;
             }
             else
@@ -592,6 +599,7 @@ namespace LansaRen.DALVenere
             else
             {
 
+                IDataReader _testataReader = null;
                 int iheraId = GetIdNomenclatore(IdRegione);
                 if (iheraId == 0)
                 {
@@ -604,19 +612,24 @@ namespace LansaRen.DALVenere
                     // The join requires a branch mapping for this exact nomenclature. A service
                     // whose branch is mapped only in another nomenclature gives no row here and
                     // goes to the fallback.
-                    IDataReader _testataReader = Utils.ExecuteReader(_testataQuery, Utils.GetConnectionString(Utils.TipoDbVenere.Data5), new List<IDbDataParameter> { new OleDbParameter("@Id_Prestazione", IdPrestazione), new OleDbParameter("@ID_NOMENCLATORE", iheraId) }); if (_testataReader.Read())
+                    _testataReader = Utils.ExecuteReader(_testataQuery, Utils.GetConnectionString(Utils.TipoDbVenere.Data5), new List<IDbDataParameter> { new OleDbParameter("@Id_Prestazione", IdPrestazione), new OleDbParameter("@ID_NOMENCLATORE", iheraId) }); if (_testataReader.Read())
                     {
                         ID _branca = new ID(Utils.GetValueOrDefault<string>(_testataReader, "CODICE_BRANCA_NOMENCLATORE"),
                             CodeSystemName.CATALOGOREGIONALEBRANCHE, Utils.GetValueOrDefault<string>(_testataReader, "Descrizione_TipoBranca"));
 
                         return _branca;
                     }
+                    Utils.CloseReader(_testataReader);
                     return DecodificaBranca(IdPrestazione);
                 }
                 catch (Exception ex)
                 {
                     Utils.ErrorLogger(ex);
                     return new ID();
+                }
+                finally
+                {
+                    Utils.CloseReader(_testataReader);
                 }
             }
 
@@ -628,13 +641,14 @@ namespace LansaRen.DALVenere
         /// </summary>
         internal static ID DecodificaBranca(int IdPrestazione)
         {
+            IDataReader _testataReader = null;
             ID prestazione = new ID();
             try
             {
                 string _testataQuery = "SELECT Prestazioni.Id_TipoBranca, Tipo_Branca.Codice_TipoBranca, Tipo_Branca.Descrizione_TipoBranca FROM Prestazioni INNER JOIN Tipo_Branca ON Prestazioni.Id_TipoBranca = Tipo_Branca.ID_TipoBranca WHERE Prestazioni.Id_Prestazione=@Id_Prestazione;";
                 IList<System.Data.IDbDataParameter> _plist = new List<System.Data.IDbDataParameter>();
                 _plist.Add(new OleDbParameter("@Id_Prestazione", IdPrestazione));
-                IDataReader _testataReader = Utils.ExecuteReader(_testataQuery, Utils.GetConnectionString(Utils.TipoDbVenere.Data5), _plist);
+                _testataReader = Utils.ExecuteReader(_testataQuery, Utils.GetConnectionString(Utils.TipoDbVenere.Data5), _plist);
                 if (_testataReader.Read())
                 {
                     prestazione = new ID(Utils.GetValueOrDefault<string>(_testataReader, "Codice_TipoBranca").ToString(),
@@ -646,6 +660,10 @@ namespace LansaRen.DALVenere
             {
                 Utils.ErrorLogger(ex);
                 return prestazione;
+            }
+            finally
+            {
+                Utils.CloseReader(_testataReader);
             }
             return prestazione;
         }
@@ -677,6 +695,10 @@ namespace LansaRen.DALVenere
             {
                 Utils.ErrorLogger(ex);
                 return branca;
+            }
+            finally
+            {
+                Utils.CloseReader(_testataReader);
             }
             return branca;
         }
@@ -713,12 +735,17 @@ namespace LansaRen.DALVenere
 
                         return _branca;
                     }
+                    Utils.CloseReader(_testataReader);
                     return DecodificaBrancaStatic(IdPrestazione, connection);
                 }
                 catch (Exception ex)
                 {
                     Utils.ErrorLogger(ex);
                     return new ID();
+                }
+                finally
+                {
+                    Utils.CloseReader(_testataReader);
                 }
             }
         }
@@ -745,6 +772,10 @@ namespace LansaRen.DALVenere
             {
                 Utils.ErrorLogger(ex);
                 return prestazione;
+            }
+            finally
+            {
+                Utils.CloseReader(_testataReader);
             }
             return prestazione;
         }
@@ -1450,6 +1481,10 @@ namespace LansaRen.DALVenere
             {
                 Utils.ErrorLogger(ex);
                 return tipoVacc;
+            }
+            finally
+            {
+                Utils.CloseReader(_stat);
             }
             return tipoVacc;
         }

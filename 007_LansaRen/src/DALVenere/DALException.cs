@@ -113,15 +113,18 @@ namespace LansaRen.DALVenere
         {
             ResourceManager objResourceManager = null;
 
-            // The shared dictionary has no locking, so concurrent first use of a type from several
-            // threads can make Add throw on a duplicate key.
-            _cacheResources.TryGetValue(type, out objResourceManager);
-            if (objResourceManager == null)
+            // The shared dictionary is locked, so concurrent first use of a type from several
+            // threads creates and stores one manager.
+            lock (_cacheResources)
             {
-                objResourceManager = CreateResourceManager(type);
-                // Stored only on a miss, so each type gets one manager for the life of the
-                // process.
-                _cacheResources.Add(type, objResourceManager);
+                _cacheResources.TryGetValue(type, out objResourceManager);
+                if (objResourceManager == null)
+                {
+                    objResourceManager = CreateResourceManager(type);
+                    // Stored only on a miss, so each type gets one manager for the life of the
+                    // process.
+                    _cacheResources.Add(type, objResourceManager);
+                }
             }
 
             return objResourceManager;

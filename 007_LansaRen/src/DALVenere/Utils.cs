@@ -105,6 +105,7 @@ namespace LansaRen.DALVenere
             string patAppl = null;
             RegistryKey rkLocalMachine = Registry.LocalMachine.OpenSubKey("SOFTWARE\\VALVIVEX\\VENERE");
             patAppl = CheckPath(rkLocalMachine.GetValue("Path Applicativo").ToString());
+            rkLocalMachine.Close();
 
             string connString = string.Format(BaseConnectionString, Melredex32.GetPassword(), Melredex32.GetUserName(), percorsoCompleto, System.IO.Path.Combine(patAppl, "MELREDEX.MDW"));
 
@@ -183,7 +184,7 @@ namespace LansaRen.DALVenere
         /// <summary>
         /// Reads the server archive folder from the PERCORSO column of the MEDICI_GRUPPO row with
         /// ordine = 0, taken from the database at the application path. Returns an empty string
-        /// when there is no such row.
+        /// when there is no such row or the query fails.
         /// </summary>
         static internal string GetPathArchiviServer()
         {
@@ -192,18 +193,19 @@ namespace LansaRen.DALVenere
 
             RegistryKey rkLocalMachine = Registry.LocalMachine.OpenSubKey("SOFTWARE\\VALVIVEX\\VENERE");
             patAppl = CheckPath(rkLocalMachine.GetValue("Path Applicativo").ToString());
+            rkLocalMachine.Close();
 
             IDataReader reader = null;
             string query = "SELECT * FROM MEDICI_GRUPPO where (ordine = 0)";
 
-            // ExecuteReader returns null when the query fails, so Read would then throw. The
-            // reader is not closed here; closing it would also close its connection, because of
-            // CloseConnection.
+            // ExecuteReader returns null (and logs) when the query fails. Closing the reader also
+            // closes its connection, because of CloseConnection.
             reader = ExecuteReader(query, GetConnectionString(patAppl), null);
-            if (reader.Read())
+            if (reader != null && reader.Read())
             {
                 srcPath = reader.GetValueOrDefault<string>("PERCORSO");
             }
+            CloseReader(reader);
 
             return srcPath;
         }
@@ -217,6 +219,7 @@ namespace LansaRen.DALVenere
             string patAppl = string.Empty;
             RegistryKey rkCurrentUser = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\VB and VBA Program Settings\Venere\Ambiente\");
             patAppl = CheckPath(rkCurrentUser.GetValue("VENERE_PATH").ToString());
+            rkCurrentUser.Close();
 
             return patAppl;
         }
@@ -241,6 +244,7 @@ namespace LansaRen.DALVenere
 
             RegistryKey rkLocalMachine = Registry.LocalMachine.OpenSubKey("SOFTWARE\\VALVIVEX\\VENERE");
             patAppl = CheckPath(rkLocalMachine.GetValue("Path Applicativo").ToString());
+            rkLocalMachine.Close();
 
             switch (tipo)
             {
@@ -264,9 +268,8 @@ namespace LansaRen.DALVenere
                     returnPath = patAppl;
                     break;
                 case TipoDbVenere.VDB_VEN_REGIONI:
-                    // For VDB_VEN_REGIONI the returned path already ends in Venere.mdb, and
-                    // GetRepositoryName appends Venere.mdb again.
-                    returnPath = System.IO.Path.Combine(patAppl,"Venere.mdb");
+                    // The folder only: GetRepositoryName gives Venere.mdb.
+                    returnPath = patAppl;
                     break;
                 case TipoDbVenere.VDB_PERSONALIZZAZIONI:
                 case TipoDbVenere.Data3:
@@ -322,12 +325,12 @@ namespace LansaRen.DALVenere
         #region -------------------- Regioni --------------------
         /// <summary>
         /// codSmi is not used; the region is the codreg of the row marked controllo = 'X' in the
-        /// doctor's Venere.mdb. If the query fails, ExecuteScalar returns null and ToString throws
-        /// NullReferenceException.
+        /// doctor's Venere.mdb. With no marked row, or if the query fails, ExecuteScalar returns
+        /// null and the result is an empty string.
         /// </summary>
         static internal string GetCodiceRegioneMedico(int codSmi)
         {
-            return ExecuteScalar("SELECT codreg FROM Regioni WHERE controllo = 'X'", GetConnectionString(TipoDbVenere.VDB_VENERE), null).ToString();
+            return Convert.ToString(ExecuteScalar("SELECT codreg FROM Regioni WHERE controllo = 'X'", GetConnectionString(TipoDbVenere.VDB_VENERE), null));
         }
         #endregion-------------------- Regioni --------------------
 
@@ -338,6 +341,7 @@ namespace LansaRen.DALVenere
 
             RegistryKey rkLocalMachine = Registry.LocalMachine.OpenSubKey("SOFTWARE\\VALVIVEX\\VENERE");
             patAppl = CheckPath(rkLocalMachine.GetValue("Path Applicativo").ToString());
+            rkLocalMachine.Close();
 
             return patAppl;
         }
@@ -354,8 +358,8 @@ namespace LansaRen.DALVenere
         }
 
         /// <summary>
-        /// Runs on a connection the caller supplies. On error it logs and returns null, and the
-        /// reader closes that connection when the reader is closed.
+        /// Runs on a connection the caller supplies. On error it logs and returns null. Closing the
+        /// reader leaves that connection open for the caller's next commands.
         /// </summary>
         static internal IDataReader ExecuteReaderStatic(System.Data.OleDb.OleDbConnection connection, string commandText, IList<IDbDataParameter> parameters)
         {
@@ -372,9 +376,9 @@ namespace LansaRen.DALVenere
                         command.Parameters.Add(p);
                 }
 
-                // CloseConnection ties the connection's lifetime to the reader, so callers must
-                // close the reader (see CloseReader) to release the connection.
-                reader = command.ExecuteReader(CommandBehavior.CloseConnection);
+                // The caller owns the connection and closes it; callers close the reader (see
+                // CloseReader) before the next command on it.
+                reader = command.ExecuteReader();
             }
             catch (Exception ex)
             {
@@ -455,8 +459,8 @@ namespace LansaRen.DALVenere
         }
 
         /// <summary>
-        /// Runs a single statement inside a transaction. On failure it logs and rolls back, and the
-        /// exception is not passed on to the caller.
+        /// Runs a single statement inside a transaction. On failure it logs, rolls back and passes
+        /// the exception on to the caller.
         /// </summary>
         static internal void ExecuteNonQuery(string commandText, string connectionString, IList<IDbDataParameter> parameters)
         {
@@ -497,6 +501,7 @@ namespace LansaRen.DALVenere
                         trans.Rollback();
                 }
                 catch (Exception ex2) { ErrorLogger(ex2); }
+                throw;
             }
         }
         #endregion-------------------- ADO Executes --------------------
@@ -617,6 +622,7 @@ namespace LansaRen.DALVenere
                 RegistryKey rkLocalMachine = Registry.LocalMachine.OpenSubKey("SOFTWARE\\VALVIVEX\\VENERE");
 
                 FolderDB = CheckPath(rkLocalMachine.GetValue("Path Applicativo").ToString());
+                rkLocalMachine.Close();
 
                 if (FolderDB == String.Empty) return;
                 if (!Directory.Exists(FolderDB)) return;
@@ -658,6 +664,7 @@ namespace LansaRen.DALVenere
             RegistryKey rkLocalMachine = Registry.LocalMachine.OpenSubKey("SOFTWARE\\VALVIVEX\\VENERE");
 
             FolderDB = CheckPath(rkLocalMachine.GetValue("Path Applicativo").ToString());
+            rkLocalMachine.Close();
 
             if (FolderDB == String.Empty) return;
             if (!Directory.Exists(FolderDB)) return;
@@ -689,6 +696,7 @@ namespace LansaRen.DALVenere
                 RegistryKey rkLocalMachine = Registry.LocalMachine.OpenSubKey("SOFTWARE\\VALVIVEX\\VENERE");
 
                 FolderDB = CheckPath(rkLocalMachine.GetValue("Path Applicativo").ToString());
+                rkLocalMachine.Close();
 
                 if (FolderDB == String.Empty) return;
                 if (!Directory.Exists(FolderDB)) return;
