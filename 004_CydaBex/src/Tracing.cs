@@ -292,9 +292,9 @@ namespace CydaBex
 
             using (SHA256 sha256Hash = SHA256.Create())
             {
-                // UTF-8, so uids differing only in non-ASCII characters hash apart; ASCII uids
-                // hash as before.
-                byte[] data = sha256Hash.ComputeHash(Encoding.UTF8.GetBytes(value));
+                // ASCII encoding turns non-ASCII characters into '?', so uids differing only there
+                // hash the same.
+                byte[] data = sha256Hash.ComputeHash(Encoding.ASCII.GetBytes(value));
 
                 StringBuilder sBuilder = new StringBuilder();
 

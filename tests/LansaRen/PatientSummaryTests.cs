@@ -86,6 +86,10 @@ namespace Backend.Tests.LansaRen
             Assert.Contains("<Allergie/><AltriCertificati/><AnamnesiFisiologica/><AnamnesiGenerale><AttoClinico i:type=\"Osservazione\"><IDs/><Problemi/><Slots/><Dati><Identifiable i:type=\"AnamnesiGenerale\"><IDs/><Istruzione/><Professione/><StatoCivile/>", empty);
             Assert.DoesNotContain("<Identifiable i:type=\"", empty.Replace("<Identifiable i:type=\"AnamnesiGenerale\"", ""));
             Assert.Contains("<Partecipante><Ruolo>SOGGETTO</Ruolo><Soggetto i:nil=\"true\"/></Partecipante>", serializer.GetPatientSummary(1, 1, 99));
+
+            // With no region marked the summary is made all the same, its extra services too.
+            Sql(medico, "Venere", "DELETE FROM Regioni");
+            Once(serializer.GetPatientSummary(1, 1, 10), "<Code>P001</Code><CodeSystemName>CODICEINTERNOAPPLICATIVOCC</CodeSystemName><DisplayName>Medicazione semplice</DisplayName>");
         }
 
         [Fact]

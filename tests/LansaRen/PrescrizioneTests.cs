@@ -107,6 +107,16 @@ namespace Backend.Tests.LansaRen
         }
 
         [Fact]
+        public void FailedGuidWriteGivesNoGuid()
+        {
+            Prescrizione(5, 104, 1, 0, "");
+            Sql(medico, "Venere", "CREATE TRIGGER bloccata BEFORE UPDATE ON EVENTI_RICETTA BEGIN SELECT RAISE(ABORT, 'bloccata'); END");
+            Guid? guid;
+            serializer.WritePrescriptionGUID(5, out guid);
+            Assert.Null(guid);
+        }
+
+        [Fact]
         public void ExemptionBlocksFromEsenzMap()
         {
             string ini = Path.Combine(Path.GetDirectoryName(new Uri(typeof(Serializer).Assembly.CodeBase).LocalPath), "EsenzMap.ini");

@@ -3110,8 +3110,8 @@ namespace LansaRen.DALVenere
         }
 
         /// <summary>
-        /// Lists additional services (RIEPIL type 9). codReg must be numeric. int.Parse runs before
-        /// the try block, so a bad value throws to the caller.
+        /// Lists additional services (RIEPIL type 9). codReg must be numeric or empty (no region
+        /// marked). int.Parse runs before the try block, so a bad value throws to the caller.
         /// </summary>
         internal static AttoClinicoCollection GetPrestazioniExtra(int OwnerId, int UserId, int PatientId, string codReg, DateTime DataInizio, DateTime DataFine)
         {
@@ -3119,7 +3119,7 @@ namespace LansaRen.DALVenere
             Osservazione item = new Osservazione();
 
             IDataReader drRead = null;
-            string codRegIdem = int.Parse(codReg).ToString();
+            string codRegIdem = string.IsNullOrEmpty(codReg) ? codReg : int.Parse(codReg).ToString();
             try
             {
                 string sql = "SELECT Riepil.*, SUGGERIT.*, Riepil2.* FROM (RIEPIL " +
@@ -3387,7 +3387,7 @@ namespace LansaRen.DALVenere
                 {
                     WriteVaccinazioneGUID(VaccinazioneId, out IdRowGuid);
                     // Waits up to 20 × 250 ms = 5 s for the written GUID to be readable. The
-                    // generated value is returned even if it never appears.
+                    // generated value is returned even if it never appears; a failed write gives "".
                     PoolingVaccinazioneGUID(VaccinazioneId, 250, 20);
                     return IdRowGuid.ToString();
                 }
@@ -3608,8 +3608,8 @@ namespace LansaRen.DALVenere
         }
 
         /// <summary>
-        /// The GUID is generated before the write and is returned through IdRowGuid even if the
-        /// UPDATE fails and is only logged.
+        /// The GUID is generated before the write; if the UPDATE fails it is logged and IdRowGuid
+        /// is null.
         /// </summary>
         internal static void WriteVaccinazioneGUID(int VaccinazioneId, out Guid? IdRowGuid)
         {
@@ -3630,6 +3630,7 @@ namespace LansaRen.DALVenere
             catch (Exception ex)
             {
                 Utils.ErrorLogger(ex);
+                IdRowGuid = null;
             }
         }
 
@@ -3652,12 +3653,13 @@ namespace LansaRen.DALVenere
             catch (Exception ex)
             {
                 Utils.ErrorLogger(ex);
+                IdRowGuid = null;
             }
         }
 
         /// <summary>
         /// The GUID and the registered flag are written in one UPDATE, so a prescription that
-        /// receives a GUID here is also registered.
+        /// receives a GUID here is also registered; if the UPDATE fails, IdRowGuid is null.
         /// </summary>
         internal static void WritePrescriptionGUID(int PrescriptionId, out Guid? IdRowGuid)
         {
@@ -3679,6 +3681,7 @@ namespace LansaRen.DALVenere
             catch (Exception ex)
             {
                 Utils.ErrorLogger(ex);
+                IdRowGuid = null;
             }
         }
 
